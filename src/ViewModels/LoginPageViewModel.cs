@@ -1,0 +1,65 @@
+using Avalonia.Notification;
+using CommunityToolkit.Mvvm.ComponentModel;
+using MsBox.Avalonia.Enums;
+using priveTia.DTO;
+using priveTia.Helper;
+using priveTia.Localizer;
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Threading.Tasks;
+
+namespace priveTia.ViewModels
+{
+    public partial class LoginPageViewModel : ViewModelBase
+    {
+        [ObservableProperty]
+        private bool isPopUpNotOn;
+        
+        public string? txtLogin { get; set; }
+        public string? txtPassword { get; set; }
+        public IEnumerable<User>? users { get; set; }
+
+        public bool authenticated;
+        public INotificationMessageManager Manager { get; } = new NotificationMessageManager();
+        public LoginPageViewModel(IEnumerable<User>? Users)
+        {
+            users = Users;
+            authenticated = false;
+            IsPopUpNotOn = true;
+        }
+        public async Task<bool> TryLogin()
+        {
+            if (CrudHelper.dbCtx.Database.CanConnect())
+            {
+                var user = users.Where(usr => usr.Login == txtLogin && usr.Password == txtPassword && usr.Active == 1).FirstOrDefault();
+                if (user is not null)
+                {
+                    authenticated = true;
+                    return true;
+                }
+                else
+                {
+                    IsPopUpNotOn = false;
+                    var disconnected = await DialogHelper.ShowOkDialog("ErrorLogin", "NoUserPass", Icon.Error);
+                    if (disconnected == MsBox.Avalonia.Enums.ButtonResult.Ok)
+                    {
+                        IsPopUpNotOn = true;
+                    }
+                    return false;
+                }
+            }
+            else
+            {
+                IsPopUpNotOn = false;
+                var disconnected = await DialogHelper.ShowOkDialog("ErrorDatabase", "NotConnectedDatabase", Icon.Error);
+                if (disconnected == MsBox.Avalonia.Enums.ButtonResult.Ok)
+                {
+                    IsPopUpNotOn = true;
+                }
+                return false;
+            }
+        }
+
+    }
+}

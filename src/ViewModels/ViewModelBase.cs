@@ -1,0 +1,7 @@
+using CommunityToolkit.Mvvm.ComponentModel;
+
+namespace priveTia.ViewModels;
+
+public partial class ViewModelBase : ObservableObject
+{
+}

@@ -1,0 +1,17 @@
+using Avalonia.Controls;
+using Avalonia.Markup.Xaml;
+using Avalonia.Media;
+using Avalonia.Svg.Skia;
+
+namespace priveTia.Views
+{
+    public partial class TestePageView : UserControl
+    {
+        public TestePageView()
+        {
+            // Builds the controls declared in the AXAML, including the SVG icons.
+            InitializeComponent();
+
+        }
+    }
+}
