@@ -21,7 +21,7 @@ public class LogXML
     /// Longitude and latitude taken from the GPRMC sentence, in that order, as the name says.
     /// </summary>
     public (decimal, decimal) LonLatGPMRC { get; set; }
-    public (decimal, decimal) LonLatGPGGA { get; set; }
+    public (decimal Lon, decimal Lat) LonLatGPGGA { get; set; }
 }
 /// <summary>
 /// Front (Frente) and rear (Tras) camera times.

@@ -24,6 +24,11 @@ namespace priveTia.Business
 
             // Connection values come from the active profile in config and are interpolated
             // unescaped, so a semicolon in any of them alters the connection string.
+            // A profile whose provider is "Sqlite" keeps the database in the file DatabaseName,
+            // beside config.json unless the name is a full path.
+            if (db_config.Provider == "Sqlite")
+                optionsBuilder.UseSqlite($"Data Source={System.IO.Path.Combine(System.IO.Path.GetDirectoryName(Helper.ConfigManager.ConfigFilePath), db_config.DatabaseName)}");
+            else
             optionsBuilder.UseSqlServer($@"Server=.\SQLEXPRESS;Database={db_config.DatabaseName};Integrated Security=SSPI;Encrypt=false;User Id={db_config.DatabaseUser};Password={db_config.DatabasePassword};");
 
             optionsBuilder.EnableDetailedErrors(true);

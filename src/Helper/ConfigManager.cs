@@ -24,6 +24,10 @@ namespace priveTia.Helper
         public string DatabaseName { get; set; }
         public string DatabaseUser { get; set; }
         public string DatabasePassword { get; set; }
+        /// <summary>
+        /// "Sqlite" for a SQLite file; anything else, or nothing, is SQL Server.
+        /// </summary>
+        public string Provider { get; set; }
     }
 
     public class GlobalConfig
@@ -42,7 +46,7 @@ namespace priveTia.Helper
     /// </summary>
     public static class ConfigManager
     {
-        private static readonly string ConfigFilePath =
+        internal static readonly string ConfigFilePath =
             Path.Combine(
                 Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData),
                 "Zendarex", "iRap", "config.json");

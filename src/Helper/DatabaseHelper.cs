@@ -1,6 +1,5 @@
 using Microsoft.EntityFrameworkCore;
 using priveTia.DTO;
-using priveTia.Services;
 using Serilog;
 using System;
 

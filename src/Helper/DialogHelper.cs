@@ -13,7 +13,6 @@ using System.Threading.Tasks;
 
 using MsBox.Avalonia;
 using Serilog;
-using priveTia.ViewModels.Base;
 
 
 namespace priveTia.Helper

@@ -2,7 +2,6 @@ using Mapsui;
 using Mapsui.Layers;
 using Mapsui.Nts;
 using Mapsui.Providers;
-using Mapsui.Rendering.Skia;
 using Mapsui.Styles;
 using Mapsui.Styles.Thematics;
 using Mapsui.Tiling;
@@ -26,8 +25,7 @@ namespace priveTia.Helper
             var layer = new Layer("Point")
             {
                 DataSource = new MemoryProvider(new PointFeature(point)),
-                Style = SymbolStyles.CreatePinStyle(null, 0.7),
-                IsMapInfoLayer = true,
+                Style = ImageStyles.CreatePinStyle(null, null, 0.7),
                 Name = "Point"
             };
 
@@ -49,7 +47,6 @@ namespace priveTia.Helper
 
                     return style;
                 }),
-                IsMapInfoLayer = true,
                 Name = "Point"
             };
 

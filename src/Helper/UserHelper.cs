@@ -1,6 +1,5 @@
 using priveTia.DTO;
 using System.Linq;
-using priveTia.Services;
 
 namespace priveTia.Helper
 {

@@ -16,225 +16,199 @@ namespace priveTia.Migrations
         protected override void Up(MigrationBuilder migrationBuilder)
         {
             // The dbo schema has to exist before any table is created in it. EnsureSchema leaves
-            // an existing schema unchanged, so this step is harmless on a default SQL Server
-            // database.
+            // an existing schema unchanged, and SQLite, which has no schemas, ignores it.
             migrationBuilder.EnsureSchema(
                 name: "dbo");
 
-            // Coding must be created before codingImage, whose foreign key points at this table.
-            // Only latitude and longitude use decimal(12,8): four integer digits and eight
-            // fraction digits. That covers ±180 degrees at 1e-8 resolution, and a value such as
-            // 12345.0 overflows. Every other decimal column is decimal(18,2), which rounds to two
-            // places. A null coordinate is allowed, for records without a position.
+            // Columns follow the entity classes. No store type is named, so each provider picks
+            // its own (decimal(18,2) and nvarchar(max) on SQL Server); latitude and longitude keep
+            // decimal(12,8).
             migrationBuilder.CreateTable(
                 name: "coding",
                 schema: "dbo",
                 columns: table => new
                 {
-                    codingId = table.Column<int>(type: "int", nullable: false)
-                        .Annotation("SqlServer:Identity", "1, 1"),
-                    projectId = table.Column<int>(type: "int", nullable: false),
-                    creator = table.Column<string>(type: "nvarchar(max)", nullable: false),
-                    created = table.Column<DateTime>(type: "datetime2", nullable: false),
-                    deleted = table.Column<DateTime>(type: "datetime2", nullable: true),
-                    editor = table.Column<string>(type: "nvarchar(max)", nullable: true),
-                    lastModified = table.Column<DateTime>(type: "datetime2", nullable: true),
-                    createdAtLocation = table.Column<decimal>(type: "decimal(18,2)", nullable: true),
-                    deltaCreatedAt = table.Column<decimal>(type: "decimal(18,2)", nullable: true),
-                    eventUid = table.Column<string>(type: "nvarchar(max)", nullable: false),
-                    cjson = table.Column<string>(type: "nvarchar(max)", nullable: false),
-                    imageMetaAltitude = table.Column<decimal>(type: "decimal(18,2)", nullable: true),
-                    imageMetaAzimuth = table.Column<decimal>(type: "decimal(18,2)", nullable: true),
-                    latitude = table.Column<decimal>(type: "decimal(12,8)", precision: 12, scale: 8, nullable: true),
-                    longitude = table.Column<decimal>(type: "decimal(12,8)", precision: 12, scale: 8, nullable: true),
-                    imageFilename = table.Column<string>(type: "nvarchar(max)", nullable: false),
-                    imageGuid = table.Column<string>(type: "nvarchar(max)", nullable: false),
-                    imageMetaCourse = table.Column<int>(type: "int", nullable: true),
-                    imageMetaExifTagID1 = table.Column<int>(type: "int", nullable: true),
-                    imageMetaExifTagID2 = table.Column<int>(type: "int", nullable: true),
-                    imageMetaExifTagID3 = table.Column<int>(type: "int", nullable: true),
-                    imageMetaExifTagID4 = table.Column<int>(type: "int", nullable: true),
-                    imageMetaExifTagID5 = table.Column<int>(type: "int", nullable: true),
-                    imageMetaExifTagID6 = table.Column<int>(type: "int", nullable: true),
-                    imageMetaExifTagID7 = table.Column<int>(type: "int", nullable: true),
-                    imageMetaExifTagID8 = table.Column<int>(type: "int", nullable: true),
-                    imageMetaExifTagID9 = table.Column<int>(type: "int", nullable: true),
-                    imageMetaExifTagID10 = table.Column<int>(type: "int", nullable: true),
-                    imageMetaItpcTagId1 = table.Column<int>(type: "int", nullable: true),
-                    imageMetaItpcTagId2 = table.Column<int>(type: "int", nullable: true),
-                    imageMetaItpcTagId3 = table.Column<int>(type: "int", nullable: true),
-                    imageMetaItpcTagId4 = table.Column<int>(type: "int", nullable: true),
-                    imageMetaItpcTagId5 = table.Column<int>(type: "int", nullable: true),
-                    imageMetaItpcTagId6 = table.Column<int>(type: "int", nullable: true),
-                    imageMetaItpcTagId7 = table.Column<int>(type: "int", nullable: true),
-                    imageMetaItpcTagId8 = table.Column<int>(type: "int", nullable: true),
-                    imageMetaItpcTagId9 = table.Column<int>(type: "int", nullable: true),
-                    imageMetaItpcTagId10 = table.Column<int>(type: "int", nullable: true),
-                    imageMetaMetaTagId1 = table.Column<int>(type: "int", nullable: true),
-                    imageMetaMetaTagId2 = table.Column<int>(type: "int", nullable: true),
-                    imageMetaMetaTagId3 = table.Column<int>(type: "int", nullable: true),
-                    imageMetaMetaTagId4 = table.Column<int>(type: "int", nullable: true),
-                    imageMetaMetaTagId5 = table.Column<int>(type: "int", nullable: true),
-                    imageMetaMetaTagId6 = table.Column<int>(type: "int", nullable: true),
-                    imageMetaMetaTagId7 = table.Column<int>(type: "int", nullable: true),
-                    imageMetaMetaTagId8 = table.Column<int>(type: "int", nullable: true),
-                    imageMetaMetaTagId9 = table.Column<int>(type: "int", nullable: true),
-                    imageMetaMetaTagId10 = table.Column<int>(type: "int", nullable: true),
-                    imageMetaSizeWidth = table.Column<int>(type: "int", nullable: true),
-                    imageMetaSizeHeight = table.Column<int>(type: "int", nullable: true),
-                    imageMetaContrast = table.Column<int>(type: "int", nullable: true),
-                    imageMetaGamma = table.Column<int>(type: "int", nullable: true),
-                    imageMetaDpiHorizontal = table.Column<int>(type: "int", nullable: true),
-                    imageMetaDpiVertical = table.Column<int>(type: "int", nullable: true),
-                    imageMetaColorType = table.Column<int>(type: "int", nullable: true),
-                    imageMetaBitsPerPixel = table.Column<int>(type: "int", nullable: true),
-                    imageMetaImageFormat = table.Column<int>(type: "int", nullable: true),
-                    imageMetaImageQuality = table.Column<int>(type: "int", nullable: true),
-                    imageMetaHomed = table.Column<int>(type: "int", nullable: true),
-                    imageMetaElevation = table.Column<int>(type: "int", nullable: true),
-                    imageMetaOverlaidTime = table.Column<int>(type: "int", nullable: true),
-                    imageMetaPitch = table.Column<int>(type: "int", nullable: true),
-                    status = table.Column<int>(type: "int", nullable: true),
-                    codeExtra01 = table.Column<int>(type: "int", nullable: true),
-                    codeExtra02 = table.Column<int>(type: "int", nullable: true),
-                    codeExtra03 = table.Column<int>(type: "int", nullable: true),
-                    codeExtra04 = table.Column<int>(type: "int", nullable: true),
-                    codeExtra05 = table.Column<int>(type: "int", nullable: true),
-                    codeExtra06 = table.Column<int>(type: "int", nullable: true),
-                    codeExtra07 = table.Column<int>(type: "int", nullable: true),
-                    codeExtra08 = table.Column<int>(type: "int", nullable: true),
-                    codeExtra09 = table.Column<int>(type: "int", nullable: true),
-                    codeExtra10 = table.Column<int>(type: "int", nullable: true),
-                    extent1_1 = table.Column<int>(type: "int", nullable: true),
-                    extent1_2 = table.Column<int>(type: "int", nullable: true),
-                    extent2_1 = table.Column<int>(type: "int", nullable: true),
-                    extent2_2 = table.Column<int>(type: "int", nullable: true),
-                    latitude1_3cls1 = table.Column<int>(type: "int", nullable: true),
-                    latitude1_3cls2 = table.Column<int>(type: "int", nullable: true),
-                    latitude1_3cls3 = table.Column<int>(type: "int", nullable: true),
-                    latitude1_3roadid = table.Column<int>(type: "int", nullable: true),
-                    latitude1_3pos = table.Column<int>(type: "int", nullable: true),
-                    samplingPick = table.Column<int>(type: "int", nullable: true),
-                    samplingControl = table.Column<int>(type: "int", nullable: true),
-                    imageCreationtime = table.Column<DateTime>(type: "datetime2", nullable: true)
+                    codingId = table.Column<int>(nullable: false)
+                        .Annotation("SqlServer:Identity", "1, 1")
+                        .Annotation("Sqlite:Autoincrement", true),
+                    projectId = table.Column<int>(nullable: false),
+                    coderName = table.Column<string>(nullable: true),
+                    codingDate = table.Column<DateTime>(nullable: false),
+                    roadSurveyDate = table.Column<DateTime>(nullable: true),
+                    auditorName = table.Column<string>(nullable: true),
+                    auditingDate = table.Column<DateTime>(nullable: true),
+                    initialKm = table.Column<decimal>(precision: 18, scale: 2, nullable: true),
+                    finalKm = table.Column<decimal>(precision: 18, scale: 2, nullable: true),
+                    roadName = table.Column<string>(nullable: true),
+                    section = table.Column<string>(nullable: true),
+                    distance = table.Column<decimal>(precision: 18, scale: 2, nullable: true),
+                    length = table.Column<decimal>(precision: 18, scale: 2, nullable: true),
+                    latitude = table.Column<decimal>(precision: 12, scale: 8, nullable: true),
+                    longitude = table.Column<decimal>(precision: 12, scale: 8, nullable: true),
+                    landmark = table.Column<string>(nullable: true),
+                    comments = table.Column<string>(nullable: true),
+                    originalCodingId = table.Column<int>(nullable: true),
+                    carriageWay = table.Column<int>(nullable: true),
+                    upgradeCost = table.Column<int>(nullable: true),
+                    motorcycleObservedFlow = table.Column<int>(nullable: true),
+                    bicycleObservedFlow = table.Column<int>(nullable: true),
+                    pedestrianObservedFlow = table.Column<int>(nullable: true),
+                    pedestrianObservedAlongRoadDriver = table.Column<int>(nullable: true),
+                    pedestrianObservedAlongRoadPassenger = table.Column<int>(nullable: true),
+                    landUseDrivers = table.Column<int>(nullable: true),
+                    landUsePassenger = table.Column<int>(nullable: true),
+                    areaType = table.Column<int>(nullable: true),
+                    speedLimit = table.Column<int>(nullable: true),
+                    motorcycleSpeedLimit = table.Column<int>(nullable: true),
+                    truckSpeedLimit = table.Column<int>(nullable: true),
+                    differentialSpeeds = table.Column<int>(nullable: true),
+                    medianType = table.Column<int>(nullable: true),
+                    centrelineRumbleStrips = table.Column<int>(nullable: true),
+                    roadsideSeverityDriversSideDistance = table.Column<int>(nullable: true),
+                    roadsideSeverityDriversSideObject = table.Column<int>(nullable: true),
+                    roadsideSeverityPassengerSideDistance = table.Column<int>(nullable: true),
+                    roadsideSeverityPassengerSideObject = table.Column<int>(nullable: true),
+                    shoulderRumbleStrips = table.Column<int>(nullable: true),
+                    pavedShoulderDriversSide = table.Column<int>(nullable: true),
+                    pavedShoulderPassengerSide = table.Column<int>(nullable: true),
+                    intersectionType = table.Column<int>(nullable: true),
+                    intersectionChannelisation = table.Column<int>(nullable: true),
+                    intersectingRoadVolume = table.Column<int>(nullable: true),
+                    intersectionQuality = table.Column<int>(nullable: true),
+                    propertyAccessPoints = table.Column<int>(nullable: true),
+                    numberLanes = table.Column<int>(nullable: true),
+                    laneWidth = table.Column<int>(nullable: true),
+                    curvature = table.Column<int>(nullable: true),
+                    qualityCurve = table.Column<int>(nullable: true),
+                    grade = table.Column<int>(nullable: true),
+                    roadCondition = table.Column<int>(nullable: true),
+                    skidResistanceGrip = table.Column<int>(nullable: true),
+                    delineation = table.Column<int>(nullable: true),
+                    streetLighting = table.Column<int>(nullable: true),
+                    pedestrianCrossingInspectedRoad = table.Column<int>(nullable: true),
+                    pedestrianCrossingQuality = table.Column<int>(nullable: true),
+                    pedestrianCrossingFacilitiesSideRoad = table.Column<int>(nullable: true),
+                    pedestrianFencing = table.Column<int>(nullable: true),
+                    speedManagementTrafficCalming = table.Column<int>(nullable: true),
+                    vehicleParking = table.Column<int>(nullable: true),
+                    sidewalkDriversSide = table.Column<int>(nullable: true),
+                    sidewalkPassengerSide = table.Column<int>(nullable: true),
+                    serviceRoad = table.Column<int>(nullable: true),
+                    facilitiesMotorisedTwoWheelers = table.Column<int>(nullable: true),
+                    bicycleFacility = table.Column<int>(nullable: true),
+                    roadworks = table.Column<int>(nullable: true),
+                    sightDistance = table.Column<int>(nullable: true),
+                    vehicleFlow = table.Column<int>(nullable: true),
+                    motorcyclePercentual = table.Column<int>(nullable: true),
+                    pedestrianPeakHourFlowAcrossRoad = table.Column<int>(nullable: true),
+                    pedestrianPeakHourFlowAlongRoadDriver = table.Column<int>(nullable: true),
+                    pedestrianPeakHourFlowAlongRoadPassenger = table.Column<int>(nullable: true),
+                    bicyclePeakHourlyFlow = table.Column<int>(nullable: true),
+                    operatingSpeed85thPercentile = table.Column<int>(nullable: true),
+                    operatingSpeedMean = table.Column<int>(nullable: true),
+                    roadsCarsRead = table.Column<int>(nullable: true),
+                    carStarRatingPolicyTarget = table.Column<int>(nullable: true),
+                    motorcycleStarRatingPolicyTarget = table.Column<int>(nullable: true),
+                    pedestrianStarRatingPolicyTarget = table.Column<int>(nullable: true),
+                    bicycleStarRatingPolicyTarget = table.Column<int>(nullable: true),
+                    annualFatalityGrowthMultiplier = table.Column<int>(nullable: true),
+                    schoolZoneWarning = table.Column<int>(nullable: true),
+                    schoolZoneCrossingSupervisor = table.Column<int>(nullable: true),
+                    updateDate = table.Column<DateTime>(nullable: true)
                 },
                 constraints: table =>
                 {
-                    // This primary key is the principal column for FK_codingImage_coding_codingId,
-                    // so it has to exist when codingImage is created below.
                     table.PrimaryKey("PK_coding", x => x.codingId);
                 });
 
-            // imageImportId is bigint without an identity annotation, so the caller assigns each
-            // value, and a duplicate fails on insert. Nothing in this migration references this
-            // table by foreign key.
             migrationBuilder.CreateTable(
                 name: "imageImport",
                 schema: "dbo",
                 columns: table => new
                 {
-                    imageImportId = table.Column<long>(type: "bigint", nullable: false),
-                    projectId = table.Column<int>(type: "int", nullable: false),
-                    imageFolder = table.Column<string>(type: "nvarchar(max)", nullable: false),
-                    mvcYear = table.Column<int>(type: "int", nullable: false),
-                    errorCode = table.Column<int>(type: "int", nullable: false),
-                    destination = table.Column<string>(type: "nvarchar(max)", nullable: false),
-                    photolog_imagesCode = table.Column<string>(type: "nvarchar(max)", nullable: false),
-                    importDate = table.Column<DateTime>(type: "datetime2", nullable: true)
+                    seqImport = table.Column<long>(nullable: false),
+                    cameraType = table.Column<int>(nullable: false),
+                    projectId = table.Column<int>(nullable: false),
+                    originalProjectId = table.Column<int>(nullable: false),
+                    externalUrl = table.Column<string>(nullable: true),
+                    externalFileName = table.Column<string>(nullable: true),
+                    destinationFileName = table.Column<string>(nullable: true),
+                    importDate = table.Column<DateTime>(nullable: true)
                 },
                 constraints: table =>
                 {
-                    // The key is on a caller-supplied bigint, so its values need not be
-                    // sequential.
-                    table.PrimaryKey("PK_imageImport", x => x.imageImportId);
+                    table.PrimaryKey("PK_imageImport", x => new { x.seqImport, x.cameraType });
                 });
 
-            // The project coordinates are decimal(18,2) and not null, so they round to two places,
-            // for example 47.123456 is stored as 47.12. Here created and deleted are int, while on
-            // coding they are datetime2. Code that reads both tables has to treat the two
-            // differently.
             migrationBuilder.CreateTable(
                 name: "project",
                 schema: "dbo",
                 columns: table => new
                 {
-                    projectId = table.Column<int>(type: "int", nullable: false)
-                        .Annotation("SqlServer:Identity", "1, 1"),
-                    projectName = table.Column<string>(type: "nvarchar(max)", nullable: false),
-                    creator = table.Column<string>(type: "nvarchar(max)", nullable: false),
-                    editor = table.Column<string>(type: "nvarchar(max)", nullable: false),
-                    description = table.Column<string>(type: "nvarchar(max)", nullable: false),
-                    latitude = table.Column<decimal>(type: "decimal(18,2)", nullable: false),
-                    longitude = table.Column<decimal>(type: "decimal(18,2)", nullable: false),
-                    lastOpenedFileName = table.Column<string>(type: "nvarchar(max)", nullable: false),
-                    extra1 = table.Column<int>(type: "int", nullable: false),
-                    created = table.Column<int>(type: "int", nullable: true),
-                    lastOpenedFileLocation = table.Column<string>(type: "nvarchar(max)", nullable: false),
-                    deleted = table.Column<int>(type: "int", nullable: true),
-                    lastModified = table.Column<DateTime>(type: "datetime2", nullable: true),
-                    extra2 = table.Column<string>(type: "nvarchar(max)", nullable: false)
+                    projectId = table.Column<int>(nullable: false)
+                        .Annotation("SqlServer:Identity", "1, 1")
+                        .Annotation("Sqlite:Autoincrement", true),
+                    projectDescription = table.Column<string>(nullable: true),
+                    projectPath = table.Column<string>(nullable: true),
+                    road = table.Column<string>(nullable: true),
+                    coderName = table.Column<string>(nullable: true),
+                    section = table.Column<string>(nullable: true),
+                    status = table.Column<int>(nullable: false),
+                    kmStart = table.Column<decimal>(precision: 18, scale: 2, nullable: false),
+                    kmEnd = table.Column<decimal>(precision: 18, scale: 2, nullable: false),
+                    surveySheetName = table.Column<string>(nullable: true),
+                    codingPosition = table.Column<int>(nullable: true),
+                    externalUrl = table.Column<string>(nullable: true),
+                    originalProjectId = table.Column<int>(nullable: true),
+                    lastExportDate = table.Column<DateTime>(nullable: true)
                 },
                 constraints: table =>
                 {
-                    // projectId is an identity column starting at 1 and stepping by 1. The
-                    // projectId columns on coding and imageImport have no foreign key to it.
                     table.PrimaryKey("PK_project", x => x.projectId);
                 });
 
-            // userName carries no unique index or constraint, so the database accepts two rows
-            // with the same name. Any uniqueness has to be enforced before insert. created and
-            // deleted are not null, so every insert must supply both.
             migrationBuilder.CreateTable(
                 name: "user",
                 schema: "dbo",
                 columns: table => new
                 {
-                    userId = table.Column<int>(type: "int", nullable: false)
-                        .Annotation("SqlServer:Identity", "1, 1"),
-                    role = table.Column<string>(type: "nvarchar(max)", nullable: false),
-                    userName = table.Column<string>(type: "nvarchar(max)", nullable: false),
-                    passwordHash = table.Column<string>(type: "nvarchar(max)", nullable: false),
-                    created = table.Column<int>(type: "int", nullable: false),
-                    deleted = table.Column<int>(type: "int", nullable: false)
+                    userId = table.Column<int>(nullable: false)
+                        .Annotation("SqlServer:Identity", "1, 1")
+                        .Annotation("Sqlite:Autoincrement", true),
+                    login = table.Column<string>(nullable: true),
+                    name = table.Column<string>(nullable: true),
+                    password = table.Column<string>(nullable: true),
+                    profileType = table.Column<int>(nullable: false),
+                    userActive = table.Column<int>(nullable: false)
                 },
                 constraints: table =>
                 {
-                    // userId is an identity column starting at 1 and stepping by 1, and the
-                    // database assigns it on insert.
                     table.PrimaryKey("PK_user", x => x.userId);
                 });
 
-            // codingImageId has no identity annotation, so every insert must supply its own value,
-            // and a repeated value is rejected by the primary key. imageName holds at most 20
-            // characters, and a longer name fails when saved instead of being stored.
-            // imageImportId here is int and has no foreign key, so the database does not check it
-            // against imageImport.
+            // An image is keyed by its coding, sequence and camera, and goes with its coding when
+            // that is deleted.
             migrationBuilder.CreateTable(
                 name: "codingImage",
                 schema: "dbo",
                 columns: table => new
                 {
-                    codingImageId = table.Column<int>(type: "int", nullable: false),
-                    codingId = table.Column<int>(type: "int", nullable: false),
-                    imageImportId = table.Column<int>(type: "int", nullable: false),
-                    imageName = table.Column<string>(type: "nvarchar(20)", maxLength: 20, nullable: false),
-                    imageDate = table.Column<DateTime>(type: "datetime2", nullable: false)
+                    codingId = table.Column<int>(nullable: false),
+                    imageSeq = table.Column<int>(nullable: false),
+                    cameraType = table.Column<int>(nullable: false),
+                    name = table.Column<string>(maxLength: 20, nullable: false),
+                    fileDate = table.Column<DateTime>(nullable: false)
                 },
                 constraints: table =>
                 {
-                    // codingImageId alone is the key, so one coding row can own any number of
-                    // codingImage rows.
-                    table.PrimaryKey("PK_codingImage", x => x.codingImageId);
-                    // No onDelete action is given, so the migration builder's default of no action
-                    // applies. Deleting a coding row that still has codingImage rows fails until
-                    // those rows are removed first. The nullable deleted column on coding allows
-                    // marking a row instead of removing it.
+                    table.PrimaryKey("PK_codingImage", x => new { x.codingId, x.imageSeq, x.cameraType });
                     table.ForeignKey(
                         name: "FK_codingImage_coding_codingId",
                         column: x => x.codingId,
                         principalSchema: "dbo",
                         principalTable: "coding",
-                        principalColumn: "codingId");
+                        principalColumn: "codingId",
+                        onDelete: ReferentialAction.Cascade);
                 });
         }
     }

@@ -58,7 +58,7 @@ namespace priveTia.ViewModels
         {
             // Loads the saved configuration on each call, so the index reflects what is stored now
             // rather than any unsaved choice on this page.
-            ConfigManager ConfigManager = ConfigManager.LoadConfig();
+            AppConfig ConfigManager = Helper.ConfigManager.LoadConfig();
             initialLanguage = ConfigManager.GlobalConfig.Language;
             // Maps the stored culture code to the language list position: "pt-BR" is 0, "en-US" is
             // 1, and any other value, including null, falls to 2.

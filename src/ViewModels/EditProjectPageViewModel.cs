@@ -6,7 +6,6 @@ using priveTia.Business;
 using Avalonia.Interactivity;
 using Microsoft.EntityFrameworkCore;
 using Avalonia.Controls;
-using priveTia.DAO;
 using System.Runtime.CompilerServices;
 
 namespace priveTia.ViewModels;

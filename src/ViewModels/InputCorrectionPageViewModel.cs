@@ -1,8 +1,6 @@
 using Avalonia.Notification;
-using Avalonia.Notification.Managed;
 using CommunityToolkit.Mvvm.ComponentModel;
 using Mapsui;
-using Mapsui.Rendering.Skia.Extensions;
 using Mapsui.Styles;
 using MsBox.Avalonia.Enums;
 using NetTopologySuite.Geometries;
@@ -10,7 +8,6 @@ using NetTopologySuite.LinearReferencing;
 using priveTia.Business;
 using priveTia.Helper;
 using priveTia.Localizer;
-using priveTia.XMLManager;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -48,8 +45,8 @@ namespace priveTia.ViewModels
                     if (list.Value.Last() < xmlInterpolatedLogs.Count - 2)
                     {
                         int totalPoints = list.Value.Count + 1;
-                        var startCoord = xmlLogs[list.Value.First() - 1].LonLatGPGGA;
-                        var endCoord = xmlLogs[list.Value.Last() + 2].LonLatGPGGA;
+                        (decimal lon, decimal lat) startCoord = xmlLogs[list.Value.First() - 1].LonLatGPGGA;
+                        (decimal lon, decimal lat) endCoord = xmlLogs[list.Value.Last() + 2].LonLatGPGGA;
 
                         var lonLatCoord = new Coordinate[totalPoints];
                         lonLatCoord[0] = new Coordinate((double)startCoord.lon, (double)startCoord.lat);

@@ -1,7 +1,6 @@
 using Avalonia.Controls;
 using Avalonia.Media;
 using Avalonia.Notification;
-using Avalonia.Notification.Managed;
 using Avalonia.Styling;
 using CommunityToolkit.Mvvm.ComponentModel;
 using NetTopologySuite.Algorithm.Match;

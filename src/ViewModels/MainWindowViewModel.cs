@@ -1,11 +1,9 @@
 using Avalonia.Notification;
-using Avalonia.Notification.Managed;
 using CommunityToolkit.Mvvm.ComponentModel;
 using NetTopologySuite.Geometries.Implementation;
 using priveTia.DTO;
 using priveTia.Helper;
 using priveTia.Localizer;
-using priveTia.XMLManager;
 using Serilog;
 using System;
 using System.Collections.Generic;
@@ -13,7 +11,6 @@ using System.Collections.ObjectModel;
 using System.IO;
 using System.Linq;
 using System.Threading.Tasks;
-using Mapsui.Widgets.ButtonWidget;
 using CommunityToolkit.Mvvm.Input;
 using MsBox.Avalonia.Enums;
 using Avalonia.Controls;
@@ -25,9 +22,7 @@ using MsBox.Avalonia;
 using MsBox.Avalonia.Models;
 using Avalonia.Layout;
 using Avalonia.Input;
-using priveTia.Controller;
 using Avalonia;
-using MapsIndexStrucData = priveTia.Helper.DataTransfer.MapsIndexStrucData;
 
 namespace priveTia.ViewModels
 {

@@ -3,7 +3,6 @@ using MsBox.Avalonia.ViewModels;
 using priveTia.Business;
 using priveTia.DTO;
 using priveTia.Helper;
-using priveTia.Views.Pages;
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
@@ -15,9 +14,7 @@ using CommunityToolkit.Mvvm.ComponentModel;
 using Avalonia.Notification;
 using priveTia.Localizer;
 using CommunityToolkit.Mvvm.Input;
-using priveTia.Views.Dialog;
 using NetTopologySuite.Geometries;
-using priveTia.ViewModels.Dialog;
 using Serilog;
 
 namespace priveTia.ViewModels;

@@ -44,16 +44,16 @@ namespace priveTia.Views
             InterpolatedMap.Map.Layers.Add(OpenStreetMap.CreateTileLayer("zendarex-iRAP"));
             KmlMap.Map.Layers.Add(OpenStreetMap.CreateTileLayer("zendarex-iRAP"));
 
-            // Home is the view the map returns to, centred on the given point at zoom level 10.
-            DefaultMap.Map.Home = n => n.CenterOnAndZoomTo(point, 10);
+            // Each map is centred on the given point at resolution 10.
+            DefaultMap.Map.Navigator.CenterOnAndZoomTo(point, 10);
             DefaultMap.Map.Refresh();
             DefaultMap.Refresh();
 
-            InterpolatedMap.Map.Home = n => n.CenterOnAndZoomTo(point, 10);
+            InterpolatedMap.Map.Navigator.CenterOnAndZoomTo(point, 10);
             InterpolatedMap.Map.Refresh();
             InterpolatedMap.Refresh();
 
-            KmlMap.Map.Home = n => n.CenterOnAndZoomTo(point, 10);
+            KmlMap.Map.Navigator.CenterOnAndZoomTo(point, 10);
             KmlMap.Map.Refresh();
             KmlMap.Refresh();
         }

@@ -1,0 +1,12 @@
+using Avalonia.Controls;
+
+namespace priveTia.Views
+{
+    public partial class MainPageView : UserControl
+    {
+        public MainPageView()
+        {
+            InitializeComponent();
+        }
+    }
+}
