@@ -1,4 +1,5 @@
 using System;
+using Microsoft.EntityFrameworkCore;
 using Microsoft.EntityFrameworkCore.Infrastructure;
 using Microsoft.EntityFrameworkCore.Migrations;
 using priveTia.Business;
@@ -20,33 +21,35 @@ namespace priveTia.Migrations
             migrationBuilder.EnsureSchema(
                 name: "dbo");
 
-            // Columns follow the entity classes. No store type is named, so each provider picks
-            // its own (decimal(18,2) and nvarchar(max) on SQL Server); latitude and longitude keep
-            // decimal(12,8).
+            // Columns follow the entity classes. Store types come from the target model, except
+            // two that SQLite reads otherwise: it takes no "(max)" length, and it autoincrements
+            // only INTEGER keys, a name SQL Server takes for int too.
+            var text = migrationBuilder.IsSqlite() ? "TEXT" : "nvarchar(max)";
+
             migrationBuilder.CreateTable(
                 name: "coding",
                 schema: "dbo",
                 columns: table => new
                 {
-                    codingId = table.Column<int>(nullable: false)
+                    codingId = table.Column<int>(type: "INTEGER", nullable: false)
                         .Annotation("SqlServer:Identity", "1, 1")
                         .Annotation("Sqlite:Autoincrement", true),
                     projectId = table.Column<int>(nullable: false),
-                    coderName = table.Column<string>(nullable: true),
+                    coderName = table.Column<string>(type: text, nullable: true),
                     codingDate = table.Column<DateTime>(nullable: false),
                     roadSurveyDate = table.Column<DateTime>(nullable: true),
-                    auditorName = table.Column<string>(nullable: true),
+                    auditorName = table.Column<string>(type: text, nullable: true),
                     auditingDate = table.Column<DateTime>(nullable: true),
                     initialKm = table.Column<decimal>(precision: 18, scale: 2, nullable: true),
                     finalKm = table.Column<decimal>(precision: 18, scale: 2, nullable: true),
-                    roadName = table.Column<string>(nullable: true),
-                    section = table.Column<string>(nullable: true),
+                    roadName = table.Column<string>(type: text, nullable: true),
+                    section = table.Column<string>(type: text, nullable: true),
                     distance = table.Column<decimal>(precision: 18, scale: 2, nullable: true),
                     length = table.Column<decimal>(precision: 18, scale: 2, nullable: true),
                     latitude = table.Column<decimal>(precision: 12, scale: 8, nullable: true),
                     longitude = table.Column<decimal>(precision: 12, scale: 8, nullable: true),
-                    landmark = table.Column<string>(nullable: true),
-                    comments = table.Column<string>(nullable: true),
+                    landmark = table.Column<string>(type: text, nullable: true),
+                    comments = table.Column<string>(type: text, nullable: true),
                     originalCodingId = table.Column<int>(nullable: true),
                     carriageWay = table.Column<int>(nullable: true),
                     upgradeCost = table.Column<int>(nullable: true),
@@ -130,9 +133,9 @@ namespace priveTia.Migrations
                     cameraType = table.Column<int>(nullable: false),
                     projectId = table.Column<int>(nullable: false),
                     originalProjectId = table.Column<int>(nullable: false),
-                    externalUrl = table.Column<string>(nullable: true),
-                    externalFileName = table.Column<string>(nullable: true),
-                    destinationFileName = table.Column<string>(nullable: true),
+                    externalUrl = table.Column<string>(type: text, nullable: true),
+                    externalFileName = table.Column<string>(type: text, nullable: true),
+                    destinationFileName = table.Column<string>(type: text, nullable: true),
                     importDate = table.Column<DateTime>(nullable: true)
                 },
                 constraints: table =>
@@ -145,20 +148,20 @@ namespace priveTia.Migrations
                 schema: "dbo",
                 columns: table => new
                 {
-                    projectId = table.Column<int>(nullable: false)
+                    projectId = table.Column<int>(type: "INTEGER", nullable: false)
                         .Annotation("SqlServer:Identity", "1, 1")
                         .Annotation("Sqlite:Autoincrement", true),
-                    projectDescription = table.Column<string>(nullable: true),
-                    projectPath = table.Column<string>(nullable: true),
-                    road = table.Column<string>(nullable: true),
-                    coderName = table.Column<string>(nullable: true),
-                    section = table.Column<string>(nullable: true),
+                    projectDescription = table.Column<string>(type: text, nullable: true),
+                    projectPath = table.Column<string>(type: text, nullable: true),
+                    road = table.Column<string>(type: text, nullable: true),
+                    coderName = table.Column<string>(type: text, nullable: true),
+                    section = table.Column<string>(type: text, nullable: true),
                     status = table.Column<int>(nullable: false),
                     kmStart = table.Column<decimal>(precision: 18, scale: 2, nullable: false),
                     kmEnd = table.Column<decimal>(precision: 18, scale: 2, nullable: false),
-                    surveySheetName = table.Column<string>(nullable: true),
+                    surveySheetName = table.Column<string>(type: text, nullable: true),
                     codingPosition = table.Column<int>(nullable: true),
-                    externalUrl = table.Column<string>(nullable: true),
+                    externalUrl = table.Column<string>(type: text, nullable: true),
                     originalProjectId = table.Column<int>(nullable: true),
                     lastExportDate = table.Column<DateTime>(nullable: true)
                 },
@@ -172,12 +175,12 @@ namespace priveTia.Migrations
                 schema: "dbo",
                 columns: table => new
                 {
-                    userId = table.Column<int>(nullable: false)
+                    userId = table.Column<int>(type: "INTEGER", nullable: false)
                         .Annotation("SqlServer:Identity", "1, 1")
                         .Annotation("Sqlite:Autoincrement", true),
-                    login = table.Column<string>(nullable: true),
-                    name = table.Column<string>(nullable: true),
-                    password = table.Column<string>(nullable: true),
+                    login = table.Column<string>(type: text, nullable: true),
+                    name = table.Column<string>(type: text, nullable: true),
+                    password = table.Column<string>(type: text, nullable: true),
                     profileType = table.Column<int>(nullable: false),
                     userActive = table.Column<int>(nullable: false)
                 },
