@@ -23,7 +23,7 @@ namespace priveTia
             Log.Logger = new LoggerConfiguration()
                 .MinimumLevel.Debug()
                 .WriteTo.File(Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData),
-                    "Zendarex", "iRap", "Logs", "log.txt"), rollingInterval: RollingInterval.Day)
+                    "Zendarex", "iRap", "log.txt"))
                 .CreateLogger();
 
             DatabaseHelper.SetupDataBase();
