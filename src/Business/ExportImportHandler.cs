@@ -76,8 +76,7 @@ namespace priveTia.Business
             string exportFolderPath;
             if (ExportImport == CamFolderOption.OptionExport)
             {
-                var exportBase = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData),
-                                                   "Zendarex", "iRap", "Export");
+                var exportBase = ConfigManager.GetExportPath();
                 exportFolderPath = EnsureWithinFolder(exportBase, Path.Combine(exportBase,
                                                    $"{SanitizePath(project.Section)}-{project.KmStart}-{project.KmEnd}"));
             }
@@ -155,8 +154,8 @@ namespace priveTia.Business
             await File.WriteAllTextAsync(Path.Combine(exportFolderPath, "codingImagesList.json"), codingImagesListJson);
             #pragma warning restore CaiUnexpectedResult
 
-            // The images go to the fixed Export folder under ApplicationData, not to the folder
-            // that is zipped, unless ConfigManager.GetExportPath() returns that same path.
+            // The images go to the camera folders of the folder that is zipped, under the export
+            // folder of the settings.
             await OutputCamFolders(codingImagesList, CamFolderOption.OptionExport, project);
 
 
@@ -241,9 +240,6 @@ namespace priveTia.Business
                     }
                 }
                 await CrudHelper.dbCtx.SaveChangesAsync();
-                // The context is refreshed before the folder name is built, so the name is read
-                // from the newly saved codings.
-                CrudHelper.RefreshContext();
                 // Construct the new project folder path
                 var projectsBasePath = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData),
                                                            "Zendarex", "iRap", "Projects");

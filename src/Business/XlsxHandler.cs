@@ -39,8 +39,9 @@ internal static class XlsxHandler
             var codings = CrudHelper.FindCodingsByProject(projectId, false);
             
             // The code will iterate through the rows of the spreadsheet. It needs to have a max value, but because
-            // it can have empty rows it is unreliable. The minimum value between the rows and the codings counts is the max.
-            var maxRows = Math.Min(worksheet.LastRowUsed()!.RowNumber(), codings.Count);
+            // it can have empty rows it is unreliable. The last row read is the smaller of the last used row and the
+            // row of the last coding (codings.Count + 1, below the header).
+            var maxRows = Math.Min(worksheet.LastRowUsed()!.RowNumber(), codings.Count + 1);
             // Row 1 is the header row written by ExecuteOutput, so data starts on row 2.
             const int startingRow = 2;
 

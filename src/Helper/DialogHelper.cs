@@ -165,7 +165,7 @@ namespace priveTia.Helper
 
 
         /// <summary>
-        /// The icon argument is ignored: the box always shows the error icon.
+        /// The box shows the icon argument, the error icon unless another is given.
         /// </summary>
         public async static Task<ButtonResult> ShowOkPopUp(string LocalizerKeyTitle, string LocalizerKeyContent, Icon icon = MsBox.Avalonia.Enums.Icon.Error)
         {
@@ -177,7 +177,7 @@ namespace priveTia.Helper
                 ButtonDefinitions = ButtonEnum.Ok,
                 ContentHeader = Localizer.Localizer.Instance[LocalizerKeyTitle],
                 ContentMessage = Localizer.Localizer.Instance[LocalizerKeyContent],
-                Icon = Icon.Error,
+                Icon = icon,
                 WindowStartupLocation = WindowStartupLocation.CenterOwner,
                 CanResize = false,
                 Width = 400,
@@ -199,7 +199,7 @@ namespace priveTia.Helper
 
         /// <summary>
         /// A non-empty nonLocalizedContent is shown verbatim in place of the localized content; the
-        /// title is always localized. The icon argument is ignored here as well.
+        /// title is always localized. The box shows the icon argument.
         /// </summary>
         public async static Task<ButtonResult> ShowOkDialog(string LocalizerKeyTitle, string LocalizerKeyContent, Icon icon = MsBox.Avalonia.Enums.Icon.Error, string nonLocalizedContent = "")
         {
@@ -221,7 +221,7 @@ namespace priveTia.Helper
                 ButtonDefinitions = ButtonEnum.Ok,
                 ContentHeader = Localizer.Localizer.Instance[LocalizerKeyTitle],
                 ContentMessage = ContentMessage,
-                Icon = Icon.Error,
+                Icon = icon,
                 WindowStartupLocation = WindowStartupLocation.CenterOwner,
                 CanResize = false,
                 Width = 400,
