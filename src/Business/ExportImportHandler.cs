@@ -214,6 +214,9 @@ namespace priveTia.Business
                     var json = JsonConvert.SerializeObject(coding);
                     var newCoding = JsonConvert.DeserializeObject<Coding>(json);
                     newCoding.CodingId = null;
+                    // Its images come along in ImagesCam and take the new key on save, as on
+                    // project creation, so they never clash with the exported rows still tracked.
+                    foreach (var image in newCoding.ImagesCam) image.CodingId = null;
                     newCoding.ProjectId= project.ProjectId.Value;
                     await CrudHelper.dbCtx.AddAsync(newCoding);
                     // Saving one record at a time is needed to read its new key back into

@@ -204,8 +204,6 @@ namespace priveTia.Tests
         {
             var p = MakeProject("ImpA", 3, 2);
             await new ExportImportHandler().ExecuteExport(p.ProjectId.Value);
-            // As in a program started afresh: nothing of the exported project is tracked.
-            CrudHelper.RefreshContext();
             var vm = new MainWindowViewModel();
             vm.Projects();
             var page = vm.ProjectsPage;
