@@ -25,6 +25,8 @@ namespace priveTia.Tests
         internal static void UseOwnDataFolder()
         {
             var home = Path.Combine(Path.GetTempPath(), "priveTia-tests-" + Guid.NewGuid().ToString("N"));
+            // ApplicationData reads as empty while its folder does not exist.
+            Directory.CreateDirectory(home);
             Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", home);
             DataFolder = Path.Combine(home, "Zendarex", "iRap");
             ConfigManager.SaveConfig(new AppConfig
