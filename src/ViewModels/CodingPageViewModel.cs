@@ -46,6 +46,11 @@ namespace priveTia.ViewModels
         [ObservableProperty] private ObservableCollection<CodingPhoto> photos = new();
         [ObservableProperty] private ObservableCollection<SegmentRow> segments = new();
 
+        /// <summary>
+        /// Index of the segment picked in the segment list; picking one moves there.
+        /// </summary>
+        [ObservableProperty] private int selectedSegment;
+
         // Screen values: indexes of the fields' lists (int?) and check boxes (bool?).
         [ObservableProperty] private int? carriageWay;
         [ObservableProperty] private int? upgradeCost;
@@ -179,6 +184,14 @@ namespace priveTia.ViewModels
         {
             Segments = new ObservableCollection<SegmentRow>(codingCtx.Select((c, i) =>
                 new SegmentRow(i + 1, c.InitialKm, c.FinalKm, c.UpdateDate != null)));
+            SelectedSegment = segment;
+        }
+
+        // The list reports -1 while its items are replaced, which is no pick.
+        partial void OnSelectedSegmentChanged(int value)
+        {
+            if (value >= 0 && value != segment)
+                MoveTo(value);
         }
 
         /// <summary>
@@ -189,6 +202,7 @@ namespace priveTia.ViewModels
         {
             CrudHelper.SaveRemappedCoding(this, true);
             Segments[segment] = Segments[segment] with { Coded = true };
+            SelectedSegment = segment;
         }
 
         [RelayCommand]
@@ -222,6 +236,7 @@ namespace priveTia.ViewModels
                 SetContext();
             }
             SegmentCurrent = segment + 1;
+            SelectedSegment = segment;
         }
     }
 
