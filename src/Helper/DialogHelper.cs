@@ -74,14 +74,13 @@ namespace priveTia.Helper
         }
 
         /// <summary>
-        /// No await inside this method, so it runs synchronously; the caller is blocked for about
-        /// 500 ms before anything is dismissed.
+        /// Waits about 500 ms before anything is dismissed; the window keeps drawing meanwhile.
         /// </summary>
         public async static Task DismissLoadingNotification(INotificationMessageManager Manager)
         {
             var mesages = Messages;
-            // Blocking wait, which lets a very short query still show its notification briefly.
-            Task.Delay(500).Wait();
+            // The wait lets a very short query still show its notification briefly.
+            await Task.Delay(500);
             foreach (var o in mesages)
             {
                 Manager.Dismiss(o);
