@@ -61,6 +61,9 @@ namespace priveTia.ViewModels
         [ObservableProperty]
         private PhotoInfo? selectedPhoto;
 
+        // The list sets SelectedIndex before SelectedPhoto, so a clicked photo is loaded here.
+        partial void OnSelectedPhotoChanged(PhotoInfo? value) => loadPhoto();
+
         /// <summary>
         /// List of information about the photos of a APD_CAM folder.
         /// </summary>
@@ -116,7 +119,8 @@ namespace priveTia.ViewModels
             SelectedIndex = 0;
             // Files are added to the existing list, so calling this again for another folder
             // appends after the earlier photos instead of replacing them.
-            foreach (var file in Directory.GetFiles(camPath))
+            // Sorted by name, i.e. by odometer, as Windows lists them; other systems list files unordered.
+            foreach (var file in Directory.GetFiles(camPath).Order(System.StringComparer.Ordinal))
             {
                 photoList.Add(new PhotoInfo(Path.GetFileName(file)));
             }
@@ -181,6 +185,7 @@ namespace priveTia.ViewModels
         {
             // Requires a selected photo; with SelectedPhoto null this throws.
             FirstImage = SelectedPhoto.fileName;
+            isFirstPhotoSelected = true;
         }
 
         /// <summary>
@@ -189,6 +194,7 @@ namespace priveTia.ViewModels
         public void SetLastImage()
         {
             LastImage = SelectedPhoto.fileName;
+            isLastPhotoSelected = true;
         }
 
         /// <summary>

@@ -37,7 +37,7 @@ public partial class NewProjectPageViewModel : ViewModelBase
 
     private bool isUpdating = false;
 
-    private decimal? projInitialKM;
+    private decimal? projInitialKM = 0;
 
     public decimal? ProjInitialKM
     {
@@ -56,7 +56,7 @@ public partial class NewProjectPageViewModel : ViewModelBase
         }
     }
 
-    private decimal? projEndKM;
+    private decimal? projEndKM = 0;
 
     public decimal? ProjEndKM
     {
@@ -75,7 +75,7 @@ public partial class NewProjectPageViewModel : ViewModelBase
 
     [ObservableProperty] private decimal projDisplacement;
     [ObservableProperty] private decimal projPulse;
-    [ObservableProperty] private bool isPhotosNotSelected;
+    [ObservableProperty] private bool isPhotosNotSelected = true;
     private bool isPulseNegative;
 
     public bool IsPulseNegative
@@ -126,6 +126,11 @@ public partial class NewProjectPageViewModel : ViewModelBase
     public RelayCommand saveXmlProj { get; }
 
     public RelayCommand reloadPage { get; }
+
+    public NewProjectPageViewModel()
+    {
+        reloadPage = new RelayCommand(ReloadPage);
+    }
 
     private void ReloadPage()
     {

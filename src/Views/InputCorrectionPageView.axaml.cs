@@ -61,6 +61,9 @@ namespace priveTia.Views
         private void UserControl_DataContextChanged(object sender, EventArgs e)
         {
             var dC = DataContext as InputCorrectionPageViewModel;
+            // The page being left gets the next page's view model (or none) as it goes.
+            if (dC == null)
+                return;
 
             double distance = 0;
             for (int i = 0; i < dC.xmlLogs.Count - 1; i++)

@@ -1,9 +1,10 @@
 // Stand-in for the Mapsui.Avalonia package (assembly Mapsui.UI.Avalonia), which NuGet does not
 // serve beside Avalonia 12: a plain control that holds the Map it is given. It renders no map and
-// downloads no tiles; it shows how many layers the map has.
+// downloads no tiles; it shows how many layers the map has, again whenever they change.
 using Avalonia;
 using Avalonia.Controls;
 using Avalonia.Layout;
+using Mapsui.Layers;
 
 namespace Mapsui.UI.Avalonia
 {
@@ -31,7 +32,15 @@ namespace Mapsui.UI.Avalonia
         {
             base.OnPropertyChanged(change);
             if (change.Property == MapProperty)
+            {
+                if (change.OldValue is Map old)
+                    old.Layers.Changed -= OnLayersChanged;
+                if (Map is not null)
+                    Map.Layers.Changed += OnLayersChanged;
                 Refresh();
+            }
         }
+
+        private void OnLayersChanged(object sender, LayerCollectionChangedEventArgs args) => Refresh();
     }
 }
