@@ -327,10 +327,11 @@ namespace priveTia.Business
 
             foreach (var log in logs)
                 log.OdometroTrecho = pulse * log.Odometro;
-            var startingLog = logs.Where((log) => log.Odometro == startPhoto).First();
+            // The start's value is kept before the loop: the loop sets the start log itself to zero.
+            var startingTrecho = logs.Where((log) => log.Odometro == startPhoto).First().OdometroTrecho;
 
             foreach (var log in logs)
-                log.OdometroTrecho -= startingLog.OdometroTrecho;
+                log.OdometroTrecho -= startingTrecho;
 
             // Metres from the first log to the start log, positive when the start lies after the
             // first log.

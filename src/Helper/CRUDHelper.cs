@@ -473,13 +473,13 @@ public static class CrudHelper
             {
                 // Images are named by odometer metres rounded to a multiple of five. For example,
                 // 1237.6 becomes 1238 and then 1240.
-                CodingImage image = CrudHelper.GenerateCodingImage(pathCam1, CrudHelper.RoundToNearestMultipleOfFive((int)Math.Round(XmlLog.logs[i].OdometroTrecho)),1, coding);
+                CodingImage image = CrudHelper.GenerateCodingImage(pathCam1, CrudHelper.RoundToNearestMultipleOfFive((int)Math.Round(pulse * XmlLog.logs[i].Odometro)),1, coding);
                 if (image != null)
                 {
                     image.Sequence = imageSequence;
                     coding.ImagesCam.Add(image);
                 }
-                image = CrudHelper.GenerateCodingImage(pathCam2, CrudHelper.RoundToNearestMultipleOfFive((int)Math.Round(XmlLog.logs[i].OdometroTrecho)), 2, coding);
+                image = CrudHelper.GenerateCodingImage(pathCam2, CrudHelper.RoundToNearestMultipleOfFive((int)Math.Round(pulse * XmlLog.logs[i].Odometro)), 2, coding);
                 if (image != null)
                 {
                     image.Sequence = imageSequence+6;
