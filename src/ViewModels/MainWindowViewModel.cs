@@ -291,7 +291,7 @@ namespace priveTia.ViewModels
 
         public async void InputCorrectionUseButton(string parameter)
         {
-            DialogHelper.ShowLoadingQueryNotification("CreateProject", "CreatingProject", InputCorrectionPage.Manager);
+            DialogHelper.ShowLoadingQueryNotification(Localizer.Localizer.Instance["CreateProject"], Localizer.Localizer.Instance["CreatingProject"], InputCorrectionPage.Manager);
 
             InputCorrectionPage.IsNotUpdating = false;
 
