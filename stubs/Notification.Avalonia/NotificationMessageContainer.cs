@@ -18,6 +18,9 @@ namespace Avalonia.Notification.Controls
             set => SetValue(ManagerProperty, value);
         }
 
+        // Drawn with the theme's ItemsControl template.
+        protected override System.Type StyleKeyOverride => typeof(ItemsControl);
+
         public NotificationMessageContainer()
         {
             HorizontalAlignment = HorizontalAlignment.Right;
