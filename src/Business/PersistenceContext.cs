@@ -8,7 +8,7 @@ namespace priveTia.Business
 {
     /// <summary>
     /// EF Core context for coding projects, their images, imports and users on a local SQL Server
-    /// Express instance.
+    /// Express instance, or on a SQLite file when the active profile's provider is "Sqlite".
     /// </summary>
     public class PersistenceContext : DbContext
     {
