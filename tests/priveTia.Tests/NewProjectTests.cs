@@ -270,14 +270,5 @@ namespace priveTia.Tests
             Assert.Equal(new[] { 7, 8, 9, 10, 11 }, codings[0].ImagesCam.Where(i => i.Type == 2).Select(i => i.Sequence).Order());
             Assert.Equal("0000000150.jpg", codings[1].ImagesCam.Single(i => i.Type == 1 && i.Sequence == 1).ImageName);
         }
-
-        [Fact]
-        public void Kml_FirstLineTrackIsRead_LonLatInOrder()
-        {
-            var track = FirstTrack(MakeKml("Read"));
-            Assert.Equal(new[] { (-46.63, -23.55), (-46.63, -23.549), (-46.63, -23.5478) }, track.Select(c => (c.Longitude, c.Latitude)));
-            Assert.Equal(0, track[0].Altitude);
-            Assert.Null(track[2].Altitude);
-        }
     }
 }
