@@ -1,8 +1,6 @@
 using System;
-using System.Globalization;
 using System.IO;
 using System.Linq;
-using System.Text;
 using System.Threading.Tasks;
 using Avalonia.Controls;
 using Avalonia.Headless;
@@ -22,33 +20,14 @@ namespace priveTia.Tests
 {
     public class CodingTests
     {
-        // A 1x1 PNG: the camera photos only need to load.
-        private static readonly byte[] Photo = Convert.FromBase64String(
-            "iVBORw0KGgoAAAANSUhEUgAAAAEAAAABCAYAAAAfFcSJAAAADUlEQVR42mP8z8BQDwAEhQGAhKmMIQAAAABJRU5ErkJggg==");
-
         /// <summary>
-        /// A project made by the new-project flow from a log of 35 entries 10 m apart heading
-        /// north (one odometer count each), with a photo in both cameras for every entry: three
-        /// 100 m segments.
+        /// A project made by the new-project flow from a survey of 350 m: three 100 m segments,
+        /// with photos in both cameras.
         /// </summary>
         public static async Task<Project> NewProject(string name)
         {
-            // Descriptions and sections (the project's folder) must be new in the shared database.
-            name += "-" + Guid.NewGuid().ToString("N")[..8];
-            var folder = Path.Combine(Path.GetTempPath(), "priveTia-coding-" + Guid.NewGuid().ToString("N"));
-            Directory.CreateDirectory(Path.Combine(folder, "CAM 1"));
-            Directory.CreateDirectory(Path.Combine(folder, "CAM 2"));
-            var xml = new StringBuilder("<Logs>");
-            for (int i = 0; i < 35; i++)
-            {
-                var lat = "23" + (30 + i * 0.0054m).ToString("00.0000", CultureInfo.InvariantCulture);
-                xml.Append($"<Log Id=\"{i}\" Odometro=\"{i}\" Velocidade=\"40\" R=\"0\" ExtLog=\"0\" DataHora=\"2024-05-10T10:00:{i:00}\" TempoLog=\"{i}\">"
-                    + $"<TempoCamera F=\"1,5\" T=\"1,5\"/><FrameCamera F=\"{i}\" T=\"{i}\"/>"
-                    + $"<GPS V=\"40.0\" O=\"{i}\" Y=\"0\" X=\"0\" Z=\"0\" A=\"0\" E=\"0\" S=\"8\" "
-                    + $"RMC=\"$GPRMC,100000,A,{lat},N,04630.0000,W,0,0,100524,,\" GGA=\"$GPGGA,100000,{lat},N,04630.0000,W,1,08\" GSA=\"$GPGSA\"/></Log>");
-            }
+            var folder = TestSetup.MakeSurvey(name, 350);
             var xmlPath = Path.Combine(folder, "log.xml");
-            File.WriteAllText(xmlPath, xml.Append("</Logs>").ToString());
 
             var newProject = new NewProjectPageViewModel
             {
@@ -56,12 +35,6 @@ namespace priveTia.Tests
                 ProjDescription = name, ProjRoad = "BR-101", ProjEncoder = "tester", ProjTrecho = name,
             };
             newProject.ProjXmlPath = xmlPath;
-            foreach (var log in newProject.xmlLog.logs)
-            {
-                var file = $"{CrudHelper.RoundToNearestMultipleOfFive((int)Math.Round(log.OdometroTrecho)):0000000000}.jpg";
-                File.WriteAllBytes(Path.Combine(folder, "CAM 1", file), Photo);
-                File.WriteAllBytes(Path.Combine(folder, "CAM 2", file), Photo);
-            }
             Assert.True(await newProject.SaveProject(newProject.xmlLog.logs));
             return CrudHelper.dbCtx.Projects.Single(p => p.ProjectDescription == name);
         }

@@ -2,7 +2,6 @@ using System;
 using System.IO;
 using System.IO.Compression;
 using System.Linq;
-using System.Threading;
 using Avalonia.Automation.Peers;
 using Avalonia.Automation.Provider;
 using Avalonia.Controls;
@@ -17,6 +16,7 @@ using priveTia.Helper;
 using priveTia.ViewModels;
 using priveTia.Views;
 using Xunit;
+using static priveTia.Tests.TestSetup;
 
 namespace priveTia.Tests
 {
@@ -47,16 +47,6 @@ namespace priveTia.Tests
         static Coding[] Stored(int projectId) =>
             CrudHelper.dbCtx.Codings.AsNoTracking().Where(c => c.ProjectId == projectId).OrderBy(c => c.CodingId).ToArray();
 
-        // Runs the dispatcher until an async void command of a page has finished.
-        static void Until(Func<bool> done)
-        {
-            for (var i = 0; i < 300 && !done(); i++)
-            {
-                Dispatcher.UIThread.RunJobs();
-                Thread.Sleep(20);
-            }
-            Assert.True(done());
-        }
 
         static MainWindow Show(MainWindowViewModel vm)
         {
