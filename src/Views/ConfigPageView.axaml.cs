@@ -15,6 +15,8 @@ namespace priveTia.Views
         }
         private void OnLanguageChanged(object sender, SelectionChangedEventArgs args)
         {
+            // A page being left has no settings view model: its selection changes switch nothing.
+            if (this.DataContext is not ConfigPageViewModel vm) return;
             var comboBox = sender as ComboBox;
 
             string newLanguage = string.Empty;
@@ -36,7 +38,7 @@ namespace priveTia.Views
             }
 
             Localizer.Localizer.Instance.LoadLanguage(newLanguage);
-            (this.DataContext as ConfigPageViewModel).language = newLanguage;
+            vm.language = newLanguage;
 
         }
 
@@ -65,6 +67,7 @@ namespace priveTia.Views
         }
         private void ComboBox_SelectionChanged(object sender, SelectionChangedEventArgs e)
         {
+            if (this.DataContext is not ConfigPageViewModel vm) return;
             var comboBox = sender as ComboBox;
             string stretch = string.Empty;
             // Cases follow the XAML item order (None, Fill, Uniform, UniformToFill), and the
@@ -85,7 +88,7 @@ namespace priveTia.Views
                     break;
 
             }
-            (this.DataContext as ConfigPageViewModel).currentStretch = stretch;
+            vm.currentStretch = stretch;
         }
 
     }

@@ -1,8 +1,12 @@
 using System.Linq;
 using System.Threading.Tasks;
+using Avalonia.Controls;
 using Avalonia.Headless.XUnit;
+using Avalonia.Threading;
+using Avalonia.VisualTree;
 using priveTia.Helper;
 using priveTia.ViewModels;
+using priveTia.Views;
 using Xunit;
 
 namespace priveTia.Tests
@@ -41,23 +45,40 @@ namespace priveTia.Tests
         public void Settings_SaveWritesConfig_CancelRestoresLanguage()
         {
             var window = new MainWindowViewModel();
-            window.Config();
-            Assert.Same(window.ConfigPage, window.Content);
-            Assert.Equal("en-US", window.ConfigPage.initialLanguage);
+            var mainWindow = new MainWindow { DataContext = window };
+            mainWindow.Show();
+            ComboBox[] Combos()
+            {
+                window.Config();
+                Dispatcher.UIThread.RunJobs();
+                return mainWindow.GetVisualDescendants().OfType<ConfigPageView>().Single().GetVisualDescendants().OfType<ComboBox>().ToArray();
+            }
+            // Leaving by the page's own buttons: the view is taken down with its handlers live.
+            void Leave(int button)
+            {
+                var b = mainWindow.GetVisualDescendants().OfType<Button>().Where(x => x.Command != null).ElementAt(button);
+                b.Command.Execute(null);
+                Dispatcher.UIThread.RunJobs();
+                Assert.Same(window.MainPage, window.Content);
+                Assert.Single(mainWindow.GetVisualDescendants().OfType<MainPageView>());
+            }
 
+            var combos = Combos();
+            Assert.Equal("en-US", window.ConfigPage.initialLanguage);
             // Choosing Portuguese relabels at once; Cancel goes back to the saved language.
-            Localizer.Localizer.Instance.LoadLanguage("pt-BR");
-            window.CancelConfig();
+            combos[0].SelectedIndex = 0;
+            Assert.Equal("pt-BR", Localizer.Localizer.Instance.Language);
+            Leave(1);
             Assert.Equal("en-US", Localizer.Localizer.Instance.Language);
             Assert.Equal("en-US", ConfigManager.GetLanguage());
 
-            window.Config();
-            window.ConfigPage.language = "es";
+            combos = Combos();
+            combos[0].SelectedIndex = 2;
+            combos[1].SelectedIndex = 2;
             window.ConfigPage.InputErrorLimit = 42;
-            window.ConfigPage.currentStretch = "Uniform";
             window.ConfigPage.ExportPath = "/tmp/priveTia-export";
-            window.SaveConfig();
-            Assert.Same(window.MainPage, window.Content);
+            Leave(0);
+            Assert.Equal("es", Localizer.Localizer.Instance.Language);
 
             // A new settings page, as after a restart, reads what was saved.
             var reread = new ConfigPageViewModel();
@@ -70,6 +91,7 @@ namespace priveTia.Tests
             Assert.Equal("/tmp/priveTia-export", reread.ExportPath);
 
             ConfigManager.SetLanguage("en-US");
+            Localizer.Localizer.Instance.LoadLanguage("en-US");
             ConfigManager.SetExportPath(System.IO.Path.Combine(TestSetup.DataFolder, "Export"));
         }
     }
