@@ -1,3 +1,4 @@
+using Microsoft.Data.SqlClient;
 using Microsoft.EntityFrameworkCore;
 using priveTia.DTO;
 using priveTia.DTO.Import;
@@ -22,14 +23,24 @@ namespace priveTia.Business
         {
             var db_config = Helper.ConfigManager.getActiveDbProfile();
 
-            // Connection values come from the active profile in config and are interpolated
-            // unescaped, so a semicolon in any of them alters the connection string.
+            // Connection values come from the active profile in config; the builder quotes them,
+            // so a semicolon in any of them stays part of its value. A profile with a user logs in
+            // with that user and password, one without uses the Windows identity.
             // A profile whose provider is "Sqlite" keeps the database in the file DatabaseName,
             // beside config.json unless the name is a full path.
             if (db_config.Provider == "Sqlite")
                 optionsBuilder.UseSqlite($"Data Source={System.IO.Path.Combine(System.IO.Path.GetDirectoryName(Helper.ConfigManager.ConfigFilePath), db_config.DatabaseName)}");
             else
-            optionsBuilder.UseSqlServer($@"Server=.\SQLEXPRESS;Database={db_config.DatabaseName};Integrated Security=SSPI;Encrypt=false;User Id={db_config.DatabaseUser};Password={db_config.DatabasePassword};");
+            {
+                var conn = new SqlConnectionStringBuilder();
+                conn["Server"] = @".\SQLEXPRESS";
+                conn["Database"] = db_config.DatabaseName;
+                conn["Integrated Security"] = string.IsNullOrEmpty(db_config.DatabaseUser);
+                conn["Encrypt"] = false;
+                conn["User Id"] = db_config.DatabaseUser;
+                conn["Password"] = db_config.DatabasePassword;
+                optionsBuilder.UseSqlServer(conn.ToString());
+            }
 
             optionsBuilder.EnableDetailedErrors(true);
             optionsBuilder.EnableSensitiveDataLogging(true);

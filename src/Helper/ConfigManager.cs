@@ -56,8 +56,8 @@ namespace priveTia.Helper
         // If file exists, reads the user data and returns an AppConfig object with all user settings.
         public static AppConfig LoadConfig()
         {
-            // If config.json doesn't exist, return default configuration.
-            if (!File.Exists(ConfigFilePath))
+            // If config.json doesn't exist, or an interrupted write left it empty, return default configuration.
+            if (!File.Exists(ConfigFilePath) || new FileInfo(ConfigFilePath).Length == 0)
             {
                 // First-run defaults; ActiveProfile must name a key present in DbProfiles or
                 // getActiveDbProfile returns null.

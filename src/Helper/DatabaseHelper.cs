@@ -2,6 +2,7 @@ using Microsoft.EntityFrameworkCore;
 using priveTia.DTO;
 using Serilog;
 using System;
+using System.Linq;
 
 namespace priveTia.Helper
 {
@@ -25,9 +26,9 @@ namespace priveTia.Helper
         {
             try
             {
-                // Migrations and seeding run only when the database cannot be reached; an
-                // existing, reachable database is left untouched.
-                if (!CrudHelper.dbCtx.Database.CanConnect())
+                // Migrations and seeding run when a migration is pending: on a new database and
+                // on one made by an older version.
+                if (CrudHelper.dbCtx.Database.GetPendingMigrations().Any())
                 {
                     CrudHelper.dbCtx.Database.Migrate();
                     UserHelper userHelper = new UserHelper();
@@ -76,23 +77,22 @@ namespace priveTia.Helper
                 conn["Connect Timeout"] = 30;
                 var strConn = (conn).ToString();
 
-                // Removes the quotes the builder adds around values with special characters; a
-                // password containing a quote loses it here.
-                return strConn.Replace("\"", "");
+                // The builder quotes values with special characters, so a semicolon or quote in
+                // the password or name stays part of that value.
+                return strConn;
             }
 
             if (cfgType.DatabaseType == 2)
             {
                 var conn = new Microsoft.Data.SqlClient.SqlConnectionStringBuilder();
-                // AttachDbFilename is packed into the Data Source value, and stripping the quotes
-                // below lets it read as a separate keyword.
-                conn["Data Source"] = $@"(LocalDB)\MSSQLLocalDB; AttachDbFilename = {cfgType.DatabaseName}";
+                conn["Data Source"] = @"(LocalDB)\MSSQLLocalDB";
+                conn["AttachDbFilename"] = cfgType.DatabaseName;
                 conn["Integrated Security"] = true;
                 conn["Connect Timeout"] = 30;
                 conn["Trusted_Connection"] = true;
                 var strConn = (conn).ToString();
 
-                return strConn.Replace("\"", "");
+                return strConn;
             }
             return null;
         }

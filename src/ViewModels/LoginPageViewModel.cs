@@ -18,11 +18,11 @@ namespace priveTia.ViewModels
         
         public string? txtLogin { get; set; }
         public string? txtPassword { get; set; }
-        public IEnumerable<User>? users { get; set; }
+        public IQueryable<User>? users { get; set; }
 
         public bool authenticated;
         public INotificationMessageManager Manager { get; } = new NotificationMessageManager();
-        public LoginPageViewModel(IEnumerable<User>? Users)
+        public LoginPageViewModel(IQueryable<User>? Users)
         {
             users = Users;
             authenticated = false;
@@ -32,8 +32,9 @@ namespace priveTia.ViewModels
         {
             if (CrudHelper.dbCtx.Database.CanConnect())
             {
-                var user = users.Where(usr => usr.Login == txtLogin && usr.Password == txtPassword && usr.Active == 1).FirstOrDefault();
-                if (user is not null)
+                // The database finds the login; the password is checked against its stored hash.
+                var user = users.Where(usr => usr.Login == txtLogin && usr.Active == 1).FirstOrDefault();
+                if (user is not null && new UserHelper().CheckPassword(user, txtPassword))
                 {
                     authenticated = true;
                     return true;

@@ -1,9 +1,15 @@
+using System;
+using System.IO;
 using System.Linq;
 using System.Threading.Tasks;
 using Avalonia.Controls;
 using Avalonia.Headless.XUnit;
 using Avalonia.Threading;
 using Avalonia.VisualTree;
+using Microsoft.Data.SqlClient;
+using Microsoft.EntityFrameworkCore;
+using priveTia.Business;
+using priveTia.DTO;
 using priveTia.Helper;
 using priveTia.ViewModels;
 using priveTia.Views;
@@ -18,11 +24,53 @@ namespace priveTia.Tests
         {
             // The headless start ran App's start-up: migrate and seed.
             var admin = CrudHelper.dbCtx.Users.Single(u => u.Login == "admin");
-            Assert.Equal("admin", admin.Password);
+            Assert.True(new UserHelper().CheckPassword(admin, "admin"));
             Assert.Equal(1, admin.Active);
+            // A user's password is stored as a salted hash, not as given.
+            new UserHelper().InsertUser("ana", "Ana", "s3cret");
+            var ana = CrudHelper.dbCtx.Users.Single(u => u.Login == "ana");
+            Assert.NotEqual("s3cret", ana.Password);
+            Assert.True(new UserHelper().CheckPassword(ana, "s3cret"));
+            Assert.False(new UserHelper().CheckPassword(ana, "S3cret"));
 
             var window = new MainWindowViewModel();
             Assert.Same(window.LoginPage, window.Content);
+        }
+
+        [Fact]
+        public void Setup_MigratesAReachableEmptyDatabase_AndConnectionsKeepTheProfilesLogin()
+        {
+            var password = "p;w\"d'x";
+            var made = new SqlConnectionStringBuilder(DatabaseHelper.MakeConnectionString(new ConfigType { DatabaseType = 1, DatabaseHost = "db", DatabasePort = 1433, DatabaseName = "irap;x", DatabaseUser = "sa", DatabasePasswd = password }));
+            Assert.Equal(("irap;x", "sa", password), (made.InitialCatalog, made.UserID, made.Password));
+            made = new SqlConnectionStringBuilder(DatabaseHelper.MakeConnectionString(new ConfigType { DatabaseType = 2, DatabaseName = "/data/irap.mdf" }));
+            Assert.Equal((@"(LocalDB)\MSSQLLocalDB", "/data/irap.mdf"), (made.DataSource, made.AttachDBFilename));
+
+            var saved = ConfigManager.LoadConfig();
+            var config = ConfigManager.LoadConfig();
+            try
+            {
+                // A database that can be reached but holds no tables yet is migrated and seeded.
+                File.WriteAllBytes(Path.Combine(TestSetup.DataFolder, "empty.db"), Array.Empty<byte>());
+                config.DbProfiles["Local"].DatabaseName = "empty.db";
+                ConfigManager.SaveConfig(config);
+                CrudHelper.RefreshContext();
+                DatabaseHelper.SetupDataBase();
+                Assert.Single(CrudHelper.dbCtx.Users, u => u.Login == "admin");
+
+                // The program's own context on a SQL Server profile with a login: SQL login, not
+                // the Windows identity.
+                config.DbProfiles["Server"] = new DatabaseProfileConfig { DatabaseName = "irap", DatabaseUser = "sa", DatabasePassword = password };
+                config.ActiveProfile = "Server";
+                ConfigManager.SaveConfig(config);
+                var used = new SqlConnectionStringBuilder(new PersistenceContext().Database.GetConnectionString());
+                Assert.Equal((false, "sa", password), (used.IntegratedSecurity, used.UserID, used.Password));
+            }
+            finally
+            {
+                ConfigManager.SaveConfig(saved);
+                CrudHelper.RefreshContext();
+            }
         }
 
         [AvaloniaFact]
