@@ -26,13 +26,13 @@ namespace priveTia.Business
             OptionImport
         }
         /// <summary>
-        /// Makes the section name usable as one folder name: a section "BR.101\A" becomes
-        /// "BR,101A", so no dot or backslash splits the path.
+        /// Makes the section name usable as one folder name: a section "BR.101\A/B" becomes
+        /// "BR,101AB", so no dot, backslash or slash splits the path.
         /// </summary>
         private static string SanitizePath(string path)
         {
-            // Replace dots with commas and remove backslashes
-            return path.Replace(".", ",").Replace("\\", "");
+            // Replace dots with commas and remove backslashes and slashes
+            return path.Replace(".", ",").Replace("\\", "").Replace("/", "");
         }
 
         /// <summary>
@@ -94,13 +94,12 @@ namespace priveTia.Business
 
             foreach (var coding in codingImagesList)
             {
-                // The check is per image, and it stops the whole loop: the first record with no
-                // file in either camera folder ends all copying, including later images that do
-                // exist.
+                // The check is per image: a record with no file in either camera folder is
+                // skipped, and the images after it are still copied.
                 if (!System.IO.Path.Exists(Path.Combine(project.ProjectPath, "CAM 1", coding.ImageName)) && !System.IO.Path.Exists(Path.Combine(project.ProjectPath, "CAM 2", coding.ImageName)))
                 {
-                    // No camera images exist; the export carries the data files only
-                    break;
+                    // This image does not exist; the export carries its record only
+                    continue;
                 }
                 // Type 1 goes to "CAM 1" and Type 2 to "CAM 2". Any other Type, or a file found
                 // only under the other camera, is skipped.
@@ -159,7 +158,8 @@ namespace priveTia.Business
             await OutputCamFolders(codingImagesList, CamFolderOption.OptionExport, project);
 
 
-            // Create the ZIP file
+            // Create the ZIP file, in place of the one an earlier export of this section left
+            File.Delete(exportFolderPath + ".zip");
             ZipFile.CreateFromDirectory(exportFolderPath, exportFolderPath + ".zip");
 
             // Delete the temporary files

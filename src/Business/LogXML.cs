@@ -22,6 +22,11 @@ public class LogXML
     /// </summary>
     public (decimal, decimal) LonLatGPMRC { get; set; }
     public (decimal Lon, decimal Lat) LonLatGPGGA { get; set; }
+
+    /// <summary>
+    /// A copy of this entry; changing the copy leaves the entry as it is.
+    /// </summary>
+    public LogXML Copy() => (LogXML)MemberwiseClone();
 }
 /// <summary>
 /// Front (Frente) and rear (Tras) camera times.

@@ -7,6 +7,7 @@ using System.Linq;
 using System.Text;
 using System.Threading.Tasks;
 using ClosedXML.Excel;
+using Microsoft.VisualBasic.FileIO;
 using priveTia.DTO;
 using priveTia.Helper;
 using Serilog;
@@ -66,7 +67,9 @@ internal static class XlsxHandler
                 coding.RoadSurveyDate = worksheet.Cell(i + startingRow, 3).GetValue<DateTime>();
                 coding.RoadName = worksheet.Cell(i + startingRow, 5).GetValue<string>();
                 coding.Section = worksheet.Cell(i + startingRow, 6).GetValue<string>();
-                coding.Distance = worksheet.Cell(i + startingRow, 7).GetValue<decimal>();
+                // The sheet holds the absolute km (see ExecuteOutput); the coding keeps the offset
+                // from its InitialKm.
+                coding.Distance = worksheet.Cell(i + startingRow, 7).GetValue<decimal>() - coding.InitialKm;
                 coding.Length = worksheet.Cell(i + startingRow, 8).GetValue<decimal>();
                 coding.Latitude = worksheet.Cell(i + startingRow, 9).GetValue<decimal>();
                 coding.Longitude = worksheet.Cell(i + startingRow, 10).GetValue<decimal>();
@@ -197,8 +200,12 @@ internal static class XlsxHandler
         // end, and failures that are only logged.
         try
         {
-            // Read all lines of the file at once
-            string[] lines = File.ReadAllLines(filename);
+            // Read all lines of the file at once, split by semicolons; a field in quotes may hold
+            // semicolons, quotes and line breaks, as ExecuteOutputCSV writes them.
+            using var parser = new TextFieldParser(filename) { Delimiters = new[] { ";" }, HasFieldsEnclosedInQuotes = true, TrimWhiteSpace = false };
+            var lines = new List<string[]>();
+            while (!parser.EndOfData)
+                lines.Add(parser.ReadFields());
 
             // Get the coding records from the database to fill with the imported data
             // Set track changes to true to ensure those can be saved
@@ -206,16 +213,16 @@ internal static class XlsxHandler
 
             // The code will iterate through the rows of the CSV. It needs to have a max value, but because
             // it can have empty rows it is unreliable. The minimum value between the rows and the codings counts is the max.
-            var maxRows = Math.Min(lines.Length - 1, codings.Count);
+            var maxRows = Math.Min(lines.Count - 1, codings.Count);
             // Line 0 is the header line, so line i maps to codings[i - 1].
             const int startingRow = 1;
 
-            // maxRows is lines.Length - 1 at most, so lines[i] stays in range. An empty line still
-            // splits to one field, and reading lineData[1] then throws.
+            // maxRows is lines.Count - 1 at most, so lines[i] stays in range. Empty lines are
+            // skipped by the parser.
             for (var i = startingRow; i <= maxRows; i++)
             {
-                // Split the csv line by semicolons
-                var lineData = lines[i].Split(';');
+                // The csv line's fields
+                var lineData = lines[i];
 
                 // Map the data to the coding properties
                 var coding = codings[i - startingRow];
@@ -231,7 +238,8 @@ internal static class XlsxHandler
                   coding.Section = lineData[5];
                   // decimal.Parse and int.Parse use the current culture, so the decimal separator
                   // expected here depends on the machine's regional settings.
-                  coding.Distance = decimal.Parse(lineData[6]);
+                  // Field 6 holds the absolute km, as in InputXlsx.
+                  coding.Distance = decimal.Parse(lineData[6]) - coding.InitialKm;
                   coding.Length = decimal.Parse(lineData[7]);
                   coding.Latitude = decimal.Parse(lineData[8]);
                   coding.Longitude = decimal.Parse(lineData[9]);
@@ -350,7 +358,7 @@ internal static class XlsxHandler
         return await Task.Run(async () =>
         {
             // Create a new workbook for the file to be exported to
-            var workbook = new XLWorkbook();
+            using var workbook = new XLWorkbook();
             // ClosedXML rejects worksheet names that are empty, longer than 31 characters or
             // contain characters such as : \ / ? * [ ], so proj.Road must satisfy those rules.
             var ws = workbook.Worksheets.Add(proj.Road);
@@ -555,12 +563,12 @@ internal static class XlsxHandler
             }
 
             // The folder name is "<section>-<KmStart>-<KmEnd>-<survey date as dd-MM-yyyy>", where
-            // the date comes from the first coding. An empty project makes First() throw, and a
-            // null RoadSurveyDate makes .Value throw.
+            // the date comes from the first coding; an empty project or a null RoadSurveyDate
+            // leaves the date empty.
             var exportPath = ConfigManager.GetExportPath();
             var outputFolder =
                 Path.Combine(exportPath,
-                    $"{SanitizePath(proj.Section)}-{proj.KmStart}-{proj.KmEnd}-{CrudHelper.FindCodingsByProject(proj.ProjectId.Value, false).Select(coding => coding.RoadSurveyDate).First().Value.ToString("dd-MM-yyyy", CultureInfo.InvariantCulture)}");
+                    $"{SanitizePath(proj.Section)}-{proj.KmStart}-{proj.KmEnd}-{CrudHelper.FindCodingsByProject(proj.ProjectId.Value, false).Select(coding => coding.RoadSurveyDate).FirstOrDefault()?.ToString("dd-MM-yyyy", CultureInfo.InvariantCulture)}");
 
             // CreateDirectory also builds missing parent folders under the export path.
             if (!Directory.Exists(outputFolder))
@@ -568,9 +576,8 @@ internal static class XlsxHandler
                 Directory.CreateDirectory(outputFolder);
             }
 
-            // The file name uses the raw Section, unlike the folder name, which passes Section
-            // through SanitizePath.
-            var outputPath = Path.Combine(outputFolder, $"{proj.Section}-{proj.KmStart}-{proj.KmEnd}" + ".xlsx");
+            // The file name passes Section through SanitizePath, as the folder name does.
+            var outputPath = Path.Combine(outputFolder, $"{SanitizePath(proj.Section)}-{proj.KmStart}-{proj.KmEnd}" + ".xlsx");
             
             // Check if file exists
             if (File.Exists(outputPath))
@@ -605,9 +612,8 @@ internal static class XlsxHandler
         var proj = CrudHelper.GetProjectById(idProjeto);
         return await Task.Run(async () =>
         {
-            // Values are written with default formatting, so dates and decimals follow the current
-            // culture. No value is quoted, so a semicolon or line break inside a text field would
-            // shift the columns.
+            // Dates are written as InputCsv reads them; decimals follow the current culture. A text
+            // field holding a semicolon, quote or line break is quoted, so no column shifts.
             var sb = new StringBuilder();
             sb.AppendLine(
                 "Coder name;Coding date;Road survey date;Image reference;Road Name;Section;Distance;Length;Latitude;Longitude;Landmark;Comments;Carriageway;Upgrade cost;Motorcycle obsevered flow;Bicycle observed flow;Pedestrian obsevered flow across the road;Pedestrian obsevered flow along the road driver-side;Pedestrian obsevered flow along the road passenger side;Land use - drivers side;Land use - passenger side;Area type;Speed limit;Motorcycle speed limit;Truck speed limit;Differential speeds;Median type;Centreline rumble strips;Roadside severity - drivers side distance;Roadside severity - drivers side object;Roadside severity - passenger side distance;Roadside severity - passenger side object;Shoulder rumble strips;Paved shoulder - drivers side;Paved shoulder - passenger side;Intersection type;Intersection channelisation;Intersecting road volume;Intersection quality;Property access points;Number of lanes;Lane width;Curvature;Quality of curve;Grade;Road condition;Skid resistance / grip;Delineation;Street lighting;Pedestrian crossing - inspected road;Pedestrian crossing quality;Pedestrian crossing facilities - side road;Pedestrian fencing;Speed management / traffic calming;Vehicle parking;Sidewalk - drivers side;Sidewalk - passenger side;Service road;Facilities for motorised two wheelers;Bicycle facility;Roadworks;Sight distance;Vehicle flow (AADT);Motorcycle %;Pedestrian peak hour flow across the road;Pedestrian peak hour flow along the road driver-side;Pedestrian peak hour flow along the road passenger-side;Bicycle peak hourly flow;Operating Speed (85th percentile);Operating Speed (mean);Roads that cars can read;Car Star Rating Policy Target;Motorcycle Star Rating Policy Target;Pedestrian Star Rating Policy Target;Bicycle Star Rating Policy Target;Annual Fatality Growth Multiplier;School zone warning;School zone crossing supervisor;Latitude - end;Longitude - end");
@@ -632,7 +638,7 @@ internal static class XlsxHandler
                     // Distance and Length are derived the same way as in ExecuteOutput: start km
                     // plus offset, and the absolute span between InitialKm and FinalKm.
                     sb.Append(
-                        $"{rapLoop.CoderName};{rapLoop.CodingDate};{rapLoop.RoadSurveyDate};{string.Join(",", codImgs)};{rapLoop.RoadName};{rapLoop.Section};{rapLoop.InitialKm + rapLoop.Distance};{Math.Abs(rapLoop.InitialKm.Value - rapLoop.FinalKm.Value)};{rapLoop.Latitude};{rapLoop.Longitude};{rapLoop.Landmark};{rapLoop.Comments};{rapLoop.CarriageWay};{rapLoop.UpgradeCost};{rapLoop.MotorcycleObserveredFlow};{rapLoop.BicycleObservedFlow};{rapLoop.PedestrianObservedFlow};{rapLoop.PedestrianObservedAlongRoadDriver};{rapLoop.PedestrianObservedAlongRoadPassenger};{rapLoop.LandUseDrivers};{rapLoop.LandUsePassenger};{rapLoop.AreaType};{rapLoop.SpeedLimit};{rapLoop.MotorcycleSpeedLimit};{rapLoop.TruckSpeedLimit};{rapLoop.DifferentialSpeeds};{rapLoop.MedianType};{rapLoop.CentrelineRumbleStrips};{rapLoop.RoadsideSeverityDriversSideDistance};{rapLoop.RoadsideSeverityDriversSideObject};{rapLoop.RoadsideSeverityPassengerSideDistance};{rapLoop.RoadsideSeverityPassengerSideObject};{rapLoop.ShoulderRumbleStrips};{rapLoop.PavedShoulderDriversSide};{rapLoop.PavedShoulderPassengerSide};{rapLoop.IntersectionType};{rapLoop.IntersectionChannelisation};{rapLoop.IntersectingRoadVolume};{rapLoop.IntersectionQuality};{rapLoop.PropertyAccessPoints};{rapLoop.NumberLanes};{rapLoop.LaneWidth};{rapLoop.Curvature};{rapLoop.QualityCurve};{rapLoop.Grade};{rapLoop.RoadCondition};{rapLoop.SkidResistanceGrip};{rapLoop.Delineation};{rapLoop.StreetLighting};{rapLoop.PedestrianCrossingInspectedRoad};{rapLoop.PedestrianCrossingQuality};{rapLoop.PedestrianCrossingFacilitiesSideRoad};{rapLoop.PedestrianFencing};{rapLoop.SpeedManagementTrafficCalming};{rapLoop.VehicleParking};{rapLoop.SidewalkDriversSide};{rapLoop.SidewalkPassengerSide};{rapLoop.ServiceRoad};{rapLoop.FacilitiesMotorisedTwoWheelers};{rapLoop.BicycleFacility};{rapLoop.Roadworks};{rapLoop.SightDistance};{rapLoop.VehicleFlow};{rapLoop.MotorcyclePercentual};{rapLoop.PedestrianPeakHourFlowAcrossRoad};{rapLoop.PedestrianPeakHourFlowAlongRoadDriver};{rapLoop.PedestrianPeakHourFlowAlongRoadPassenger};{rapLoop.BicyclePeakHourlyFlow};{rapLoop.OperatingSpeed85thPercentile};{rapLoop.OperatingSpeedMean};{rapLoop.RoadsCarsRead};{rapLoop.CarStarRatingPolicyTarget};{rapLoop.MotorcycleStarRatingPolicyTarget};{rapLoop.PedestrianStarRatingPolicyTarget};{rapLoop.BicycleStarRatingPolicyTarget};{rapLoop.AnnualFatalityGrowthMultiplier};{rapLoop.SchoolZoneWarning};{rapLoop.SchoolZoneCrossingSupervisor}");
+                        $"{CsvField(rapLoop.CoderName)};{rapLoop.CodingDate.ToString("M/d/yyyy H:mm", CultureInfo.InvariantCulture)};{rapLoop.RoadSurveyDate?.ToString("M/d/yyyy H:mm", CultureInfo.InvariantCulture)};{CsvField(string.Join(",", codImgs))};{CsvField(rapLoop.RoadName)};{CsvField(rapLoop.Section)};{rapLoop.InitialKm + rapLoop.Distance};{Math.Abs(rapLoop.InitialKm.Value - rapLoop.FinalKm.Value)};{rapLoop.Latitude};{rapLoop.Longitude};{CsvField(rapLoop.Landmark)};{CsvField(rapLoop.Comments)};{rapLoop.CarriageWay};{rapLoop.UpgradeCost};{rapLoop.MotorcycleObserveredFlow};{rapLoop.BicycleObservedFlow};{rapLoop.PedestrianObservedFlow};{rapLoop.PedestrianObservedAlongRoadDriver};{rapLoop.PedestrianObservedAlongRoadPassenger};{rapLoop.LandUseDrivers};{rapLoop.LandUsePassenger};{rapLoop.AreaType};{rapLoop.SpeedLimit};{rapLoop.MotorcycleSpeedLimit};{rapLoop.TruckSpeedLimit};{rapLoop.DifferentialSpeeds};{rapLoop.MedianType};{rapLoop.CentrelineRumbleStrips};{rapLoop.RoadsideSeverityDriversSideDistance};{rapLoop.RoadsideSeverityDriversSideObject};{rapLoop.RoadsideSeverityPassengerSideDistance};{rapLoop.RoadsideSeverityPassengerSideObject};{rapLoop.ShoulderRumbleStrips};{rapLoop.PavedShoulderDriversSide};{rapLoop.PavedShoulderPassengerSide};{rapLoop.IntersectionType};{rapLoop.IntersectionChannelisation};{rapLoop.IntersectingRoadVolume};{rapLoop.IntersectionQuality};{rapLoop.PropertyAccessPoints};{rapLoop.NumberLanes};{rapLoop.LaneWidth};{rapLoop.Curvature};{rapLoop.QualityCurve};{rapLoop.Grade};{rapLoop.RoadCondition};{rapLoop.SkidResistanceGrip};{rapLoop.Delineation};{rapLoop.StreetLighting};{rapLoop.PedestrianCrossingInspectedRoad};{rapLoop.PedestrianCrossingQuality};{rapLoop.PedestrianCrossingFacilitiesSideRoad};{rapLoop.PedestrianFencing};{rapLoop.SpeedManagementTrafficCalming};{rapLoop.VehicleParking};{rapLoop.SidewalkDriversSide};{rapLoop.SidewalkPassengerSide};{rapLoop.ServiceRoad};{rapLoop.FacilitiesMotorisedTwoWheelers};{rapLoop.BicycleFacility};{rapLoop.Roadworks};{rapLoop.SightDistance};{rapLoop.VehicleFlow};{rapLoop.MotorcyclePercentual};{rapLoop.PedestrianPeakHourFlowAcrossRoad};{rapLoop.PedestrianPeakHourFlowAlongRoadDriver};{rapLoop.PedestrianPeakHourFlowAlongRoadPassenger};{rapLoop.BicyclePeakHourlyFlow};{rapLoop.OperatingSpeed85thPercentile};{rapLoop.OperatingSpeedMean};{rapLoop.RoadsCarsRead};{rapLoop.CarStarRatingPolicyTarget};{rapLoop.MotorcycleStarRatingPolicyTarget};{rapLoop.PedestrianStarRatingPolicyTarget};{rapLoop.BicycleStarRatingPolicyTarget};{rapLoop.AnnualFatalityGrowthMultiplier};{rapLoop.SchoolZoneWarning};{rapLoop.SchoolZoneCrossingSupervisor}");
 
                     // End coordinates come from the next coding. The last line has none, so it
                     // ends after the school zone crossing supervisor field, with two fewer fields
@@ -651,18 +657,18 @@ internal static class XlsxHandler
             }
 
             // The folder naming matches ExecuteOutput, so both exports of the same project land in
-            // the same dated folder and fail the same way on an empty project.
+            // the same dated folder.
             var exportPath = ConfigManager.GetExportPath();
             var outputFolder =
                 Path.Combine(exportPath,
-                    $"{SanitizePath(proj.Section)}-{proj.KmStart}-{proj.KmEnd}-{CrudHelper.FindCodingsByProject(proj.ProjectId.Value, false).Select(coding => coding.RoadSurveyDate).First().Value.ToString("dd-MM-yyyy", CultureInfo.InvariantCulture)}");
+                    $"{SanitizePath(proj.Section)}-{proj.KmStart}-{proj.KmEnd}-{CrudHelper.FindCodingsByProject(proj.ProjectId.Value, false).Select(coding => coding.RoadSurveyDate).FirstOrDefault()?.ToString("dd-MM-yyyy", CultureInfo.InvariantCulture)}");
 
             if (!Directory.Exists(outputFolder))
             {
                 Directory.CreateDirectory(outputFolder);
             }
 
-            var outputPath = Path.Combine(outputFolder, $"{proj.Section}-{proj.KmStart}-{proj.KmEnd}" + ".csv");
+            var outputPath = Path.Combine(outputFolder, $"{SanitizePath(proj.Section)}-{proj.KmStart}-{proj.KmEnd}" + ".csv");
             
             // Check if file exists
             if (File.Exists(outputPath))
@@ -692,7 +698,16 @@ internal static class XlsxHandler
     /// <returns></returns>
     private static string SanitizePath(string path)
     {
-        return path.Replace(".", ",").Replace("\\", "");
+        return path.Replace(".", ",").Replace("\\", "").Replace("/", "");
+    }
+
+    /// <summary>
+    /// A CSV field as InputCsv reads it: in quotes, with its quotes doubled, when it holds a
+    /// semicolon, a quote or a line break
+    /// </summary>
+    private static string CsvField(string field)
+    {
+        return field != null && field.IndexOfAny(new[] { ';', '"', '\r', '\n' }) >= 0 ? "\"" + field.Replace("\"", "\"\"") + "\"" : field;
     }
     #endregion
 }

@@ -558,6 +558,8 @@ public static class CrudHelper
         catch (Exception ex)
         {
             Log.Fatal(ex, "Save Error");
+            DiscardAdded();
+            throw;
         }
 
 
@@ -587,10 +589,10 @@ public static class CrudHelper
         // zero throws.
         decimal avgDistance = distinctDistanceSum / densifiedLineString.Coordinates.Count();
 
-        // Start metres converted to a point index. For example, 500 m with a 50 m step gives index
-        // 10.
+        // Start and end metres converted to point indexes. For example, 500 m with a 50 m step
+        // gives index 10. The end stops at the line's last point.
         int KValueSplitIndex = (int) Math.Round(logStartTrechoId / avgDistance);
-        _ = (int)Math.Round(logEndTrechoId / avgDistance);
+        int KValueEndIndex = Math.Min((int)Math.Round(logEndTrechoId / avgDistance), densifiedLineString.Coordinates.Count());
 
         // Running metre position used to name images. It starts at the requested start so file
         // names line up with the camera odometer.
@@ -604,7 +606,7 @@ public static class CrudHelper
         int imageSequence = 1;
         decimal Kmnum = CreatedProject.KmStart;
         Coding coding = new();
-        for (int i = KValueSplitIndex; i < densifiedLineString.Coordinates.Count(); i++)
+        for (int i = KValueSplitIndex; i < KValueEndIndex; i++)
         {
 
 
@@ -695,8 +697,20 @@ public static class CrudHelper
         catch (Exception ex)
         {
             Log.Fatal(ex, "Save Error");
+            DiscardAdded();
+            throw;
         }
 
+    }
+
+    /// <summary>
+    /// After a failed save, stops tracking the rows that were to be added, so no later save of
+    /// the shared context stores them.
+    /// </summary>
+    private static void DiscardAdded()
+    {
+        foreach (var entry in dbCtx.ChangeTracker.Entries().Where(e => e.State == EntityState.Added).ToList())
+            entry.State = EntityState.Detached;
     }
 
 

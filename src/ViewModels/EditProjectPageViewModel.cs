@@ -85,12 +85,12 @@ public partial class EditProjectPageViewModel : ViewModelBase
         // any other extension is ignored without notice.
         if (!string.IsNullOrEmpty(XlsxFile))
         {
-            // The suffix check is case-sensitive, so "DATA.XLSX" would not match.
-            if (xlsxFile.EndsWith(".xlsx"))
+            // The suffix check ignores case, so "DATA.XLSX" matches too.
+            if (xlsxFile.EndsWith(".xlsx", StringComparison.OrdinalIgnoreCase))
             {
                 XlsxHandler.InputXlsx(proj.ProjectId.Value, XlsxFile);
             }
-            else if (xlsxFile.EndsWith(".csv"))
+            else if (xlsxFile.EndsWith(".csv", StringComparison.OrdinalIgnoreCase))
             {
                 XlsxHandler.InputCsv(proj.ProjectId.Value, XlsxFile);
             }

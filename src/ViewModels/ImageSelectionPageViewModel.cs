@@ -31,6 +31,9 @@ namespace priveTia.ViewModels
         [ObservableProperty]
         private Bitmap? mainImage;
 
+        // The photo shown before is released once another takes its place.
+        partial void OnMainImageChanged(Bitmap? oldValue, Bitmap? newValue) => oldValue?.Dispose();
+
         [ObservableProperty]
         private string? firstImage;
 
@@ -126,15 +129,16 @@ namespace priveTia.ViewModels
             }
 
             // A first or last image already chosen by the user is kept; otherwise the list ends
-            // become the defaults. An empty folder makes First throw here.
+            // become the defaults. An empty folder leaves them and the shown photo empty.
             if (!isFirstPhotoSelected)
-                FirstImage = photoList.First().fileName;
+                FirstImage = photoList.FirstOrDefault()?.fileName;
 
             if (!isLastPhotoSelected)
-                LastImage = photoList.Last().fileName;
+                LastImage = photoList.LastOrDefault()?.fileName;
 
             // Always shows the first file, whatever SelectedIndex points to.
-            MainImage = new Bitmap(Path.Combine(camPath, photoList.First().fileName));
+            if (photoList.Count > 0)
+                MainImage = new Bitmap(Path.Combine(camPath, photoList.First().fileName));
         }
 
         /// <summary>

@@ -44,6 +44,8 @@ namespace priveTia.ViewModels
         }
         public void DismissLoadingNotification()
         {
+            foreach (var message in Messages)
+                Manager.Dismiss(message);
             Messages.Clear();
             IsNotLoading = true;
         }

@@ -224,7 +224,8 @@ namespace priveTia.ViewModels
         {
             if (NewProjectPage.ProjXmlPath != null)
             {
-                if (!System.IO.Path.Exists(System.IO.Path.Combine(NewProjectPage.ProjPath, "CAM 1")))
+                // A "CAM 1" folder without photos is refused as a missing one is: there is nothing to pick.
+                if (!System.IO.Path.Exists(System.IO.Path.Combine(NewProjectPage.ProjPath, "CAM 1")) || !Directory.EnumerateFiles(System.IO.Path.Combine(NewProjectPage.ProjPath, "CAM 1")).Any())
                 {
                     DialogHelper.ShowOkDialog("Error", "NoPhotoFolder", Icon.Error);
                 }
@@ -266,7 +267,8 @@ namespace priveTia.ViewModels
                     {
                         InputCorrectionPage.errorDic = NewProjectPage.errorDictionary;
                         InputCorrectionPage.xmlLogs = NewProjectPage.xmlLog.logs;
-                        InputCorrectionPage.xmlInterpolatedLogs = NewProjectPage.xmlLog.logs;
+                        // Interpolation changes its own copies, so the recorded logs stay as read.
+                        InputCorrectionPage.xmlInterpolatedLogs = NewProjectPage.xmlLog.logs.Select(log => log.Copy()).ToList();
                         InputCorrectionPage.interpolateXml();
 
                         InputCorrectionPage.Manager = new NotificationMessageManager();
@@ -285,7 +287,8 @@ namespace priveTia.ViewModels
             }
             catch (Exception ex)
             {
-                Log.Debug(ex, "Erro na criação de projeto");
+                Log.Error(ex, "Erro na criação de projeto");
+                DialogHelper.ShowOkDialog("Warning", "CheckLogs", Icon.Error);
             }
         }
 
@@ -318,7 +321,10 @@ namespace priveTia.ViewModels
                 {
                     var lineStringKml = InputCorrectionPage.DensifyLineString(InputCorrectionPage.LineStringKml);
                     validated = await NewProjectPage.SaveProject(lineStringKml);
-                    ProjectsReload();
+                    if (validated)
+                    {
+                        ProjectsReload();
+                    }
                 }
 
                 await DialogHelper.DismissLoadingNotification(InputCorrectionPage.Manager);

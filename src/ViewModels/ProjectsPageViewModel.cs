@@ -8,6 +8,8 @@ using Serilog;
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
+using System.Linq;
+using Microsoft.EntityFrameworkCore;
 
 
 
@@ -145,6 +147,9 @@ public partial class ProjectsPageViewModel : ViewModelBase
                 }
                 catch (Exception ex)
                 {
+                    // The project and codings marked for removal are kept, so no later save deletes them.
+                    foreach (var entry in CrudHelper.dbCtx.ChangeTracker.Entries().Where(e => e.State == EntityState.Deleted).ToList())
+                        entry.State = EntityState.Unchanged;
                     await DialogHelper.DismissLoadingNotification(this.Manager);
                     await DialogHelper.ShowOkPopUp("Error", "ErrorDeleting", MsBox.Avalonia.Enums.Icon.Error);
                     IsNotLoading = true;

@@ -29,9 +29,9 @@ namespace priveTia.Views
             {
                 // DataContext must be an EditProjectPageViewModel.
                 EditProjectPageViewModel? viewModel = DataContext as EditProjectPageViewModel;
-                // Only names ending in lowercase ".xlsx" or ".csv" are accepted, since the check
-                // is case-sensitive; any other choice leaves XlsxFile unchanged.
-                if (files.ElementAt(0).Name.EndsWith(".xlsx") || files.ElementAt(0).Name.EndsWith(".csv"))
+                // Only names ending in ".xlsx" or ".csv", in any case, are accepted; any other
+                // choice leaves XlsxFile unchanged.
+                if (files.ElementAt(0).Name.EndsWith(".xlsx", StringComparison.OrdinalIgnoreCase) || files.ElementAt(0).Name.EndsWith(".csv", StringComparison.OrdinalIgnoreCase))
                 {
                     string? filePath = files.ElementAt(0).TryGetLocalPath();
                     viewModel!.XlsxFile = Path.GetFullPath(filePath!);

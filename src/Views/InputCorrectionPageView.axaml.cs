@@ -158,10 +158,11 @@ namespace priveTia.Views
 
             var files = await storageProvider.OpenFilePickerAsync(options);
 
-            // The extension check is case-sensitive, so a name ending in ".KML" is ignored.
-            if (files.Count > 0 && files.ElementAt(0).Name.EndsWith(".kml"))
+            // The extension check ignores case, so a name ending in ".KML" is read too.
+            if (files.Count > 0 && files.ElementAt(0).Name.EndsWith(".kml", StringComparison.OrdinalIgnoreCase))
             {
-                using var stream = System.IO.File.Open(files.ElementAt(0).TryGetLocalPath(), System.IO.FileMode.Open);
+                // Opened for reading only, so a read-only file or one open in another program is read too.
+                using var stream = System.IO.File.Open(files.ElementAt(0).TryGetLocalPath(), System.IO.FileMode.Open, System.IO.FileAccess.Read, System.IO.FileShare.ReadWrite);
 
                 KmlFile kml = KmlFile.Load(stream);
                 IEnumerable<Placemark> placemarks = kml.Root.Flatten().OfType<Placemark>();

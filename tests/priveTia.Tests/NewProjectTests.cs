@@ -101,6 +101,16 @@ namespace priveTia.Tests
             Assert.Equal("", page.ProjXmlPath);
             Assert.Equal(0m, page.ProjInitialKM);
             Assert.Equal(0m, page.ProjEndKM);
+
+            // A log whose positions each repeat 20 times: Next interpolates a copy, and the
+            // recorded track stays as read.
+            var gaps = MakeSurvey("NewProjGaps", 500, 20);
+            vm.NewProjectReload();
+            Fill(vm.NewProjectPage, "NewProj gaps", gaps);
+            vm.NewProjectNextButton();
+            var recorded = new InputXML(Path.Combine(gaps, "log.xml")).logs;
+            Assert.Equal(recorded[25].LonLatGPGGA, vm.InputCorrectionPage.xmlLogs[25].LonLatGPGGA);
+            Assert.NotEqual(recorded[25].LonLatGPGGA, vm.InputCorrectionPage.xmlInterpolatedLogs[25].LonLatGPGGA);
         }
 
         [AvaloniaFact]
@@ -134,6 +144,15 @@ namespace priveTia.Tests
             // 50 m before the first photo, 150 m from the first to the last.
             Assert.Equal(50 * vm.NewProjectPage.ProjPulse / 1000, vm.NewProjectPage.ProjDisplacement);
             Assert.Equal(3.1m, vm.NewProjectPage.ProjEndKM);
+
+            // A "CAM 1" folder without photos is refused, as a missing one is.
+            var empty = MakeSurvey("PhotoSelEmpty", 10);
+            foreach (var photo in Directory.GetFiles(Path.Combine(empty, "CAM 1")))
+                File.Delete(photo);
+            vm.NewProjectReload();
+            Fill(vm.NewProjectPage, "PhotoSelEmpty", empty);
+            vm.ImageSelect();
+            Assert.Same(vm.NewProjectPage, vm.Content);
         }
 
         [AvaloniaFact]
@@ -233,6 +252,14 @@ namespace priveTia.Tests
                 codings[0].ImagesCam.Where(i => i.Type == 1).OrderBy(i => i.Sequence).Select(i => i.ImageName));
             Assert.Equal(new[] { 7, 8, 9, 10, 11 }, codings[0].ImagesCam.Where(i => i.Type == 2).Select(i => i.Sequence).Order());
             Assert.Equal("0000000150.jpg", codings[1].ImagesCam.Single(i => i.Type == 1 && i.Sequence == 1).ImageName);
+
+            // A line of 1 km, but the end mark at 350 m: three codings, none past the end.
+            var line = new InputCorrectionPageViewModel().DensifyLineString(new NetTopologySuite.Geometries.LineString(new[] { new Coordinate(0, 0), new Coordinate(0, 1000) }));
+            var lineProject = new Project { ProjectDescription = "Segments line", Road = "R", CoderName = "Ana", Section = "Seg", KmStart = 5m, KmEnd = 6m, ProjectPath = folder, SurveySheetName = "log.xml" };
+            CrudHelper.dbCtx.Projects.Add(lineProject);
+            CrudHelper.dbCtx.SaveChanges();
+            CrudHelper.CreateProjectKml(line, lineProject, 0, 350, Path.Combine(folder, "CAM 1"), Path.Combine(folder, "CAM 2"), DateTime.Today);
+            Assert.Equal(3, CrudHelper.FindCodingsByProject(lineProject.ProjectId.Value, false).Count);
         }
     }
 }

@@ -74,7 +74,8 @@ namespace priveTia.Tests
         public void EditProject_ShowsSelected_SaveStoresFieldsAndFillsEveryCodingFromSheet()
         {
             var p = MakeProject("EditA", 3, 2);
-            var sheet = Path.Combine(TestSetup.DataFolder, "edit.xlsx");
+            // An upper-case extension is a sheet too.
+            var sheet = Path.Combine(TestSetup.DataFolder, "edit.XLSX");
             using (var wb = new XLWorkbook())
             {
                 var ws = wb.Worksheets.Add("s");
@@ -159,6 +160,20 @@ namespace priveTia.Tests
         public void ExportProj_WritesSheetCsvAndZip_UnderTheSettingsExportFolder()
         {
             var p = MakeProject("ExpA", 3, 2);
+            // A slash in the section is dropped from the names, as a backslash is.
+            p.Section = "Exp/A";
+            // Every code set, a comment the CSV has to quote, and a coding date with minutes: the
+            // exported sheet and CSV read back unchanged.
+            foreach (var c in CrudHelper.dbCtx.Codings.Where(c => c.ProjectId == p.ProjectId))
+            {
+                foreach (var code in typeof(Coding).GetProperties().Where(f => f.PropertyType == typeof(int?) && !f.Name.EndsWith("Id")))
+                    code.SetValue(c, 1);
+                (c.Distance, c.Comments, c.CodingDate, c.Latitude, c.Longitude) = (10m, "left; \"right\"", new DateTime(2024, 5, 2, 14, 35, 0), -23.5m, -46.6m);
+            }
+            CrudHelper.dbCtx.SaveChanges();
+            // Coding 0's photos are missing: the zip still carries the others.
+            File.Delete(Path.Combine(p.ProjectPath, "CAM 1", "0000000000.png"));
+            File.Delete(Path.Combine(p.ProjectPath, "CAM 2", "0000000000.png"));
             // Any folder but the default one: the zip must still carry the photos.
             var export = Path.Combine(TestSetup.DataFolder, "OtherExport");
             ConfigManager.SetExportPath(export);
@@ -168,7 +183,8 @@ namespace priveTia.Tests
             page.SelecProject = page.Projects.Single(x => x.ProjectId == p.ProjectId);
             try
             {
-                foreach (var kind in new[] { "sheet", "csv", "zip" })
+                // A second zip export replaces the first.
+                foreach (var kind in new[] { "sheet", "csv", "zip", "zip" })
                 {
                     page.ExportProj(kind);
                     Until(() => page.IsNotLoading);
@@ -184,9 +200,21 @@ namespace priveTia.Tests
             using (var wb = new XLWorkbook(Path.Combine(folder, "ExpA-10-10.3.xlsx")))
                 Assert.Equal(3, wb.Worksheets.First().LastRowUsed().RowNumber());
             Assert.Equal(3, File.ReadAllLines(Path.Combine(folder, "ExpA-10-10.3.csv")).Length);
+            Assert.False(Directory.Exists(Path.Combine(export, "ExpA-10-10.3")));
             using var zip = ZipFile.OpenRead(Path.Combine(export, "ExpA-10-10.3.zip"));
             var entries = zip.Entries.Select(e => e.FullName.Replace('\\', '/')).OrderBy(n => n).ToArray();
-            Assert.Equal(new[] { "CAM 1/0000000000.png", "CAM 1/0000000001.png", "CAM 1/0000000002.png", "CAM 2/0000000000.png", "CAM 2/0000000001.png", "CAM 2/0000000002.png", "codingImagesList.json", "codingList.json", "project.json" }, entries);
+            Assert.Equal(new[] { "CAM 1/0000000001.png", "CAM 1/0000000002.png", "CAM 2/0000000001.png", "CAM 2/0000000002.png", "codingImagesList.json", "codingList.json", "project.json" }, entries);
+
+            var exported = Stored(p.ProjectId.Value);
+            foreach (var file in new[] { "ExpA-10-10.3.xlsx", "ExpA-10-10.3.csv" })
+            {
+                foreach (var c in CrudHelper.FindCodingsByProject(p.ProjectId.Value, true))
+                    (c.Distance, c.Comments, c.CodingDate, c.SchoolZoneCrossingSupervisor) = (null, null, DateTime.Today, null);
+                CrudHelper.dbCtx.SaveChanges();
+                if (file.EndsWith(".csv")) XlsxHandler.InputCsv(p.ProjectId.Value, Path.Combine(folder, file));
+                else XlsxHandler.InputXlsx(p.ProjectId.Value, Path.Combine(folder, file));
+                Assert.Equal(exported.Select(c => (c.Distance, c.Comments, c.CodingDate, c.SchoolZoneCrossingSupervisor)), Stored(p.ProjectId.Value).Select(c => (c.Distance, c.Comments, c.CodingDate, c.SchoolZoneCrossingSupervisor)));
+            }
         }
 
         [AvaloniaFact]

@@ -51,8 +51,9 @@ namespace priveTia.Tests
         }
 
         // A survey folder: log.xml with one log per odometer metre heading south (GGA and RMC
-        // sentences, Odometro = metres), and a photo every 5 m in "CAM 1" and "CAM 2".
-        public static string MakeSurvey(string name, int logs)
+        // sentences, Odometro = metres), and a photo every 5 m in "CAM 1" and "CAM 2". With repeat,
+        // each position stands for that many logs, as when the GPS loses its fix.
+        public static string MakeSurvey(string name, int logs, int repeat = 1)
         {
             var folder = Path.Combine(TestSetup.DataFolder, "surveys", name);
             var png = Convert.FromBase64String("iVBORw0KGgoAAAANSUhEUgAAAAEAAAABCAYAAAAfFcSJAAAADUlEQVR42mNk+M9QDwADhgGAWjR9awAAAABJRU5ErkJggg==");
@@ -65,7 +66,7 @@ namespace priveTia.Tests
             var xml = new StringBuilder("<Logs>");
             for (var i = 0; i < logs; i++)
             {
-                var lat = (2333 + i / 1855.0).ToString("0000.00000", CultureInfo.InvariantCulture);
+                var lat = (2333 + i / repeat * repeat / 1855.0).ToString("0000.00000", CultureInfo.InvariantCulture);
                 xml.Append($"<Log Id='{i + 1}' Odometro='{i}' Velocidade='36' T='0' ExtLog='0' DataHora='2024-05-10T10:00:00' TempoLog='0'>" +
                            "<TempoCamera Frente='1,5' Tras='1,5'/><FrameCamera Frente='0' Tras='0'/>" +
                            $"<GPS V='36.0' O='{i}' Y='0' X='0' Z='0' Azi='0' Erro='0' Sat='8' GPRMC='$GPRMC,100000,A,{lat},S,04637.80000,W,0,0,100524,,,A' " +
