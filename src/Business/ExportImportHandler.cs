@@ -105,15 +105,11 @@ namespace priveTia.Business
                 // only under the other camera, is skipped.
                 if (coding.Type == 1 && System.IO.Path.Exists(Path.Combine(project.ProjectPath, "CAM 1", coding.ImageName)))
                 {
-                    #pragma warning disable CaiUnexpectedResult
                     await CopyFileAsync(Path.Combine(project.ProjectPath, "CAM 1", coding.ImageName), Path.Combine(exportFolderPath, "CAM 1", coding.ImageName));
-                    #pragma warning restore CaiUnexpectedResult
                 }
                 else if (coding.Type == 2 && System.IO.Path.Exists(Path.Combine(project.ProjectPath, "CAM 2", coding.ImageName)))
                 {
-                    #pragma warning disable CaiUnexpectedResult
                     await CopyFileAsync(Path.Combine(project.ProjectPath, "CAM 2", coding.ImageName), Path.Combine(exportFolderPath, "CAM 2", coding.ImageName));
-                    #pragma warning restore CaiUnexpectedResult
                 }
             }
             return exportFolderPath;
@@ -139,19 +135,13 @@ namespace priveTia.Business
 
             // Serialize each list to JSON
             var projectJson = JsonConvert.SerializeObject(project, Formatting.Indented);
-            #pragma warning disable CaiUnexpectedResult
             await File.WriteAllTextAsync(Path.Combine(exportFolderPath, "project.json"), projectJson);
-            #pragma warning restore CaiUnexpectedResult
 
             var codingListJson = JsonConvert.SerializeObject(codingList, Formatting.Indented);
-            #pragma warning disable CaiUnexpectedResult
             await File.WriteAllTextAsync(Path.Combine(exportFolderPath, "codingList.json"), codingListJson);
-            #pragma warning restore CaiUnexpectedResult
 
             var codingImagesListJson = JsonConvert.SerializeObject(codingImagesList, Formatting.Indented);
-            #pragma warning disable CaiUnexpectedResult
             await File.WriteAllTextAsync(Path.Combine(exportFolderPath, "codingImagesList.json"), codingImagesListJson);
-            #pragma warning restore CaiUnexpectedResult
 
             // The images go to the camera folders of the folder that is zipped, under the export
             // folder of the settings.
@@ -271,9 +261,7 @@ namespace priveTia.Business
                 {
                     var fileName = Path.GetFileName(imageFile);
                     var destFile = Path.Combine(Path.Combine(projectFolderPath, "CAM 1"), fileName);
-                    #pragma warning disable CaiUnexpectedResult
                     await CopyFileAsync(imageFile, destFile);
-                    #pragma warning restore CaiUnexpectedResult
                     Console.WriteLine("Copied: " + fileName);
                 }
                 
@@ -281,9 +269,7 @@ namespace priveTia.Business
                 {
                     var fileName = Path.GetFileName(imageFile);
                     var destFile = Path.Combine(Path.Combine(projectFolderPath, "CAM 2"), fileName);
-                    #pragma warning disable CaiUnexpectedResult
                     await CopyFileAsync(imageFile, destFile);
-                    #pragma warning restore CaiUnexpectedResult
                     Console.WriteLine("Copied: " + fileName);
                 }
                 return project;
