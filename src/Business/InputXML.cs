@@ -240,7 +240,7 @@ namespace priveTia.Business
                     t.GPS = gps;
                     // Both sentences are parsed; the repeated-position check and the pulse
                     // calculation only use the GGA pair.
-                    t.LonLatGPMRC = ExtractCoordinates(t.GPS.GPRMC);
+                    t.LonLatGPRMC = ExtractCoordinates(t.GPS.GPRMC);
                     t.LonLatGPGGA = ExtractCoordinates(t.GPS.GPGGA);
 
                     logs.Add(t);
@@ -302,7 +302,7 @@ namespace priveTia.Business
         {
             // The last log's raw odometer count is the divisor, so a count of zero makes the pulse
             // infinite and the decimal cast throws.
-            var lastKm = logs.LastOrDefault().Odometro;
+            var lastOdometer = logs.LastOrDefault().Odometro;
             double total = 0L;
             var logSeparation = endPhoto - startPhoto;
             // Distances are summed between consecutive logs in list order; a failed Vincenty step
@@ -318,11 +318,11 @@ namespace priveTia.Business
             // Both branches compute the same double division.
             if (logSeparation == 0)
             {
-                pulse = (decimal)(total / (double)lastKm);
+                pulse = (decimal)(total / (double)lastOdometer);
             }
             else
             {
-                pulse = (decimal)(total / lastKm);
+                pulse = (decimal)(total / lastOdometer);
             }
 
             foreach (var log in logs)

@@ -20,7 +20,7 @@ public class LogXML
     /// <summary>
     /// Longitude and latitude taken from the GPRMC sentence, in that order, as the name says.
     /// </summary>
-    public (decimal, decimal) LonLatGPMRC { get; set; }
+    public (decimal, decimal) LonLatGPRMC { get; set; }
     public (decimal Lon, decimal Lat) LonLatGPGGA { get; set; }
 
     /// <summary>

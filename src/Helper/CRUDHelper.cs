@@ -591,8 +591,8 @@ public static class CrudHelper
 
         // Start and end metres converted to point indexes. For example, 500 m with a 50 m step
         // gives index 10. The end stops at the line's last point.
-        int KValueSplitIndex = (int) Math.Round(logStartTrechoId / avgDistance);
-        int KValueEndIndex = Math.Min((int)Math.Round(logEndTrechoId / avgDistance), densifiedLineString.Coordinates.Count());
+        int startIndex = (int) Math.Round(logStartTrechoId / avgDistance);
+        int endIndex = Math.Min((int)Math.Round(logEndTrechoId / avgDistance), densifiedLineString.Coordinates.Count());
 
         // Running metre position used to name images. It starts at the requested start so file
         // names line up with the camera odometer.
@@ -606,7 +606,7 @@ public static class CrudHelper
         int imageSequence = 1;
         decimal Kmnum = CreatedProject.KmStart;
         Coding coding = new();
-        for (int i = KValueSplitIndex; i < KValueEndIndex; i++)
+        for (int i = startIndex; i < endIndex; i++)
         {
 
 

@@ -42,8 +42,8 @@ namespace priveTia.ViewModels
                 else
                 {
                     IsPopUpNotOn = false;
-                    var disconnected = await DialogHelper.ShowOkDialog("ErrorLogin", "NoUserPass", Icon.Error);
-                    if (disconnected == MsBox.Avalonia.Enums.ButtonResult.Ok)
+                    var result = await DialogHelper.ShowOkDialog("ErrorLogin", "NoUserPass", Icon.Error);
+                    if (result == MsBox.Avalonia.Enums.ButtonResult.Ok)
                     {
                         IsPopUpNotOn = true;
                     }
@@ -53,8 +53,8 @@ namespace priveTia.ViewModels
             else
             {
                 IsPopUpNotOn = false;
-                var disconnected = await DialogHelper.ShowOkDialog("ErrorDatabase", "NotConnectedDatabase", Icon.Error);
-                if (disconnected == MsBox.Avalonia.Enums.ButtonResult.Ok)
+                var result = await DialogHelper.ShowOkDialog("ErrorDatabase", "NotConnectedDatabase", Icon.Error);
+                if (result == MsBox.Avalonia.Enums.ButtonResult.Ok)
                 {
                     IsPopUpNotOn = true;
                 }

@@ -125,14 +125,14 @@ namespace priveTia.ViewModels
             }
             else
             {
-                var localeErrorForbidden = "";
+                var warningMessage = "";
                 if (!ImageSelectionPage.isFirstPhotoSelected)
                 {
-                    localeErrorForbidden += Localizer.Localizer.Instance["FirstPhotoNotSelected"];
+                    warningMessage += Localizer.Localizer.Instance["FirstPhotoNotSelected"];
                 }
                 if (!ImageSelectionPage.isLastPhotoSelected)
                 {
-                    localeErrorForbidden += Localizer.Localizer.Instance["LastPhotoNotSelected"];
+                    warningMessage += Localizer.Localizer.Instance["LastPhotoNotSelected"];
                 }
 
                 var msg = new MessageBoxCustomParams
@@ -145,7 +145,7 @@ namespace priveTia.ViewModels
                         }
                     },
                     ContentTitle = Localizer.Localizer.Instance["Warning"],
-                    ContentMessage = localeErrorForbidden,
+                    ContentMessage = warningMessage,
                     Icon = MsBox.Avalonia.Enums.Icon.Error,
                     WindowStartupLocation = WindowStartupLocation.CenterOwner,
                     CanResize = false,
@@ -157,9 +157,9 @@ namespace priveTia.ViewModels
                 msg.ShowInCenter = true;
                 msg.Topmost = false;
 
-                var box2 = MessageBoxManager.GetMessageBoxCustom(msg);
+                var box = MessageBoxManager.GetMessageBoxCustom(msg);
 
-                await box2.ShowAsync();
+                await box.ShowAsync();
             }
         }
         public async void Coding()

@@ -239,23 +239,23 @@ public partial class NewProjectPageViewModel : ViewModelBase
         // The caller's edited log list replaces the parsed one before ids are looked up, so
         // idInicial and idFinal come from that list.
         this.xmlLog.logs = logsXml;
-        Project CreateProject = new Project();
-        CreateProject.ProjectPath = this.projPath;
-        CreateProject.ProjectDescription = this.projDescription;
-        CreateProject.Road = this.projRoad;
-        CreateProject.CoderName = this.projEncoder;
-        CreateProject.Section = this.projTrecho;
-        CreateProject.Status = 0;
+        Project CreatedProject = new Project();
+        CreatedProject.ProjectPath = this.projPath;
+        CreatedProject.ProjectDescription = this.projDescription;
+        CreatedProject.Road = this.projRoad;
+        CreatedProject.CoderName = this.projEncoder;
+        CreatedProject.Section = this.projTrecho;
+        CreatedProject.Status = 0;
         // Both marks must already hold values; a null mark makes .Value throw before the try
         // block, so the failure is not logged and false is not returned.
-        CreateProject.KmStart = projInitialKM!.Value;
-        CreateProject.KmEnd = projEndKM!.Value;
-        CreateProject.SurveySheetName = Path.GetFileName(ProjXmlPath);
+        CreatedProject.KmStart = projInitialKM!.Value;
+        CreatedProject.KmEnd = projEndKM!.Value;
+        CreatedProject.SurveySheetName = Path.GetFileName(ProjXmlPath);
         try
         {
             // The first SaveChanges is needed so the project gets its ProjectId before the child
             // rows and the image query that use it.
-            CrudHelper.dbCtx.Projects.Add(CreateProject);
+            CrudHelper.dbCtx.Projects.Add(CreatedProject);
             CrudHelper.dbCtx.SaveChanges();
             if (isPhotosNotSelected)
             {
@@ -263,7 +263,7 @@ public partial class NewProjectPageViewModel : ViewModelBase
                 // an empty list makes First throw, which the outer catch turns into false.
                 int idInicial = this.xmlLog.logs.First().Id;
                 int idFinal = this.xmlLog.logs.Last().Id;
-                CrudHelper.CreateProjectXml(this.xmlLog, CreateProject, idInicial, idFinal,
+                CrudHelper.CreateProjectXml(this.xmlLog, CreatedProject, idInicial, idFinal,
                     System.IO.Path.Combine(projPath, "CAM 1"),
                     System.IO.Path.Combine(projPath, "CAM 2"), Math.Abs(this.ProjPulse));
             }
@@ -278,7 +278,7 @@ public partial class NewProjectPageViewModel : ViewModelBase
                     log => Int32.Parse(this.lastImage.Split('.')[0]) == log.Odometro
                 ).First().Id;
 
-                CrudHelper.CreateProjectXml(this.xmlLog, CreateProject, idInicial, idFinal,
+                CrudHelper.CreateProjectXml(this.xmlLog, CreatedProject, idInicial, idFinal,
                     System.IO.Path.Combine(projPath, "CAM 1"),
                     System.IO.Path.Combine(projPath, "CAM 2"), Math.Abs(this.ProjPulse));
             }
@@ -289,7 +289,7 @@ public partial class NewProjectPageViewModel : ViewModelBase
                 // A failed image lookup is treated as "no images": the folder output is skipped
                 // but the project still saves.
                 findPhotosOfProject =
-                    await CrudHelper.FindCodingImagesByProjectId((int)CreateProject.ProjectId);
+                    await CrudHelper.FindCodingImagesByProjectId((int)CreatedProject.ProjectId);
             }
             catch (Exception e)
             {
@@ -300,9 +300,9 @@ public partial class NewProjectPageViewModel : ViewModelBase
             {
                 // The path returned from the camera folder output replaces ProjectPath, and the
                 // final SaveChanges stores it.
-                CreateProject.ProjectPath =
+                CreatedProject.ProjectPath =
                     await ExportImportHandler.OutputCamFolders(findPhotosOfProject,
-                        ExportImportHandler.CamFolderOption.OptionImport, CreateProject);
+                        ExportImportHandler.CamFolderOption.OptionImport, CreatedProject);
             }
 
             CrudHelper.dbCtx.SaveChanges();
@@ -317,25 +317,25 @@ public partial class NewProjectPageViewModel : ViewModelBase
 
     public async Task<bool> SaveProject(LineString densifiedLineString)
     {
-        Project CreateProject = new Project();
-        CreateProject.ProjectPath = this.projPath;
-        CreateProject.ProjectDescription = this.projDescription;
-        CreateProject.Road = this.projRoad;
-        CreateProject.CoderName = this.projEncoder;
-        CreateProject.Section = this.projTrecho;
-        CreateProject.Status = 0;
-        CreateProject.KmStart = projInitialKM!.Value;
-        CreateProject.KmEnd = projEndKM!.Value;
-        CreateProject.SurveySheetName = Path.GetFileName(ProjXmlPath);
+        Project CreatedProject = new Project();
+        CreatedProject.ProjectPath = this.projPath;
+        CreatedProject.ProjectDescription = this.projDescription;
+        CreatedProject.Road = this.projRoad;
+        CreatedProject.CoderName = this.projEncoder;
+        CreatedProject.Section = this.projTrecho;
+        CreatedProject.Status = 0;
+        CreatedProject.KmStart = projInitialKM!.Value;
+        CreatedProject.KmEnd = projEndKM!.Value;
+        CreatedProject.SurveySheetName = Path.GetFileName(ProjXmlPath);
         try
         {
-            CrudHelper.dbCtx.Projects.Add(CreateProject);
+            CrudHelper.dbCtx.Projects.Add(CreatedProject);
             CrudHelper.dbCtx.SaveChanges();
             if (isPhotosNotSelected)
             {
                 int idInicial = this.xmlLog.logs.First().Id;
                 int idFinal = this.xmlLog.logs.Last().Id;
-                CrudHelper.CreateProjectKml(densifiedLineString, CreateProject, idInicial, idFinal,
+                CrudHelper.CreateProjectKml(densifiedLineString, CreatedProject, idInicial, idFinal,
                     System.IO.Path.Combine(projPath, "CAM 1"),
                     System.IO.Path.Combine(projPath, "CAM 2"), this.xmlLog.logs[0].DataHora);
             }
@@ -348,7 +348,7 @@ public partial class NewProjectPageViewModel : ViewModelBase
                     log => Int32.Parse(this.lastImage.Split('.')[0]) == log.Odometro
                 ).First().Id;
 
-                CrudHelper.CreateProjectKml(densifiedLineString, CreateProject, idInicial, idFinal,
+                CrudHelper.CreateProjectKml(densifiedLineString, CreatedProject, idInicial, idFinal,
                     System.IO.Path.Combine(projPath, "CAM 1"),
                     System.IO.Path.Combine(projPath, "CAM 2"), this.xmlLog.logs[0].DataHora);
             }
@@ -357,7 +357,7 @@ public partial class NewProjectPageViewModel : ViewModelBase
             try
             {
                 findPhotosOfProject =
-                    await CrudHelper.FindCodingImagesByProjectId((int)CreateProject.ProjectId);
+                    await CrudHelper.FindCodingImagesByProjectId((int)CreatedProject.ProjectId);
             }
             catch (Exception e)
             {
@@ -366,9 +366,9 @@ public partial class NewProjectPageViewModel : ViewModelBase
 
             if (findPhotosOfProject != null)
             {
-                CreateProject.ProjectPath =
+                CreatedProject.ProjectPath =
                     await ExportImportHandler.OutputCamFolders(findPhotosOfProject,
-                        ExportImportHandler.CamFolderOption.OptionImport, CreateProject);
+                        ExportImportHandler.CamFolderOption.OptionImport, CreatedProject);
             }
 
             CrudHelper.dbCtx.SaveChanges();
@@ -386,45 +386,45 @@ public partial class NewProjectPageViewModel : ViewModelBase
         // The message starts with the localized heading and each missing field adds its own
         // localized text in a fixed order; it is returned even when all fields are valid.
         var invalidFieldsMsgToReturn =  Localizer.Localizer.Instance["InvalidFieldsMsg"];
-        var valualidFields = true;
+        var validFields = true;
         if (this.ProjPath is null or "")
         {
             invalidFieldsMsgToReturn += Localizer.Localizer.Instance["InvalidPath"];
-            valualidFields = false;
+            validFields = false;
         }
 
         if (this.ProjDescription is null or "")
         {
             invalidFieldsMsgToReturn +=  Localizer.Localizer.Instance["InvalidDesc"];
-            valualidFields = false;
+            validFields = false;
         }
 
         if (this.ProjEncoder is null or "")
         {
             invalidFieldsMsgToReturn +=  Localizer.Localizer.Instance["InvalidCoder"];
-            valualidFields = false;
+            validFields = false;
         }
 
         if (this.ProjRoad is null or "")
         {
             invalidFieldsMsgToReturn +=  Localizer.Localizer.Instance["InvalidRoad"];
-            valualidFields = false;
+            validFields = false;
         }
 
         if (this.ProjTrecho is null or "")
         {
             invalidFieldsMsgToReturn +=  Localizer.Localizer.Instance["InvalidTrecho"];
-            valualidFields = false;
+            validFields = false;
         }
 
         if (this.ProjXmlPath is null or "")
         {
             invalidFieldsMsgToReturn += Localizer.Localizer.Instance["InvalidXmlPath"];
-            valualidFields = false;
+            validFields = false;
         }
 
         invalidFields = invalidFieldsMsgToReturn;
 
-        return valualidFields;
+        return validFields;
     }
 }
