@@ -180,10 +180,8 @@ namespace priveTia.Business
                 // Extract the zip file into the temp folder asynchronously
                 await Task.Run(() => ZipFile.ExtractToDirectory(zipFilePath, tempFolderPath));
 
-                var importFolderPath = tempFolderPath;
-
                 // Read project.json
-                var projectJson = await File.ReadAllTextAsync(Path.Combine(importFolderPath, "project.json"));
+                var projectJson = await File.ReadAllTextAsync(Path.Combine(tempFolderPath, "project.json"));
                 var project = JsonConvert.DeserializeObject<Project>(projectJson);
                 // Clearing the key lets the database assign a new one, so the import never
                 // overwrites the section it came from.
@@ -193,10 +191,9 @@ namespace priveTia.Business
 
 
                 var codingIdMap = new Dictionary<int?, int?>();
-                var codingList = new List<Coding>();
 
                 // Read and insert codings
-                codingList = JsonConvert.DeserializeObject<List<Coding>>(await File.ReadAllTextAsync(Path.Combine(importFolderPath, "codingList.json")));
+                var codingList = JsonConvert.DeserializeObject<List<Coding>>(await File.ReadAllTextAsync(Path.Combine(tempFolderPath, "codingList.json")));
                 foreach (var coding in codingList)
                 {
                     // The JSON round-trip gives a copy with no link to the deserialized object.
@@ -216,8 +213,7 @@ namespace priveTia.Business
                     
                 }
 
-                var codingImagesList = JsonConvert.DeserializeObject<List<CodingImage>>(await File.ReadAllTextAsync(Path.Combine(importFolderPath, "codingImagesList.json")));
-                int counter = 0;
+                var codingImagesList = JsonConvert.DeserializeObject<List<CodingImage>>(await File.ReadAllTextAsync(Path.Combine(tempFolderPath, "codingImagesList.json")));
                 foreach (var codingImage in codingImagesList)
                 {
                     int? mappedCodingId;
@@ -229,7 +225,6 @@ namespace priveTia.Business
                         // Coding from the context.
                         codingImage.CodingId = codingIdMap[codingImage.CodingId];
                         codingImage.Coding = await CrudHelper.dbCtx.Codings.FindAsync(mappedCodingId);
-                        counter++;
                     }
                 }
                 await CrudHelper.dbCtx.SaveChangesAsync();
@@ -260,7 +255,7 @@ namespace priveTia.Business
                 foreach (var imageFile in filesCam1)
                 {
                     var fileName = Path.GetFileName(imageFile);
-                    var destFile = Path.Combine(Path.Combine(projectFolderPath, "CAM 1"), fileName);
+                    var destFile = Path.Combine(projectFolderPath, "CAM 1", fileName);
                     await CopyFileAsync(imageFile, destFile);
                     Console.WriteLine("Copied: " + fileName);
                 }
@@ -268,7 +263,7 @@ namespace priveTia.Business
                 foreach (var imageFile in filesCam2)
                 {
                     var fileName = Path.GetFileName(imageFile);
-                    var destFile = Path.Combine(Path.Combine(projectFolderPath, "CAM 2"), fileName);
+                    var destFile = Path.Combine(projectFolderPath, "CAM 2", fileName);
                     await CopyFileAsync(imageFile, destFile);
                     Console.WriteLine("Copied: " + fileName);
                 }

@@ -28,7 +28,7 @@ namespace priveTia.Business
         {
             var intPlace = int.Parse(lon.Substring(0, 3));
             var decPlace = decimal.Parse(lon[3..], new NumberFormatInfo() { NumberDecimalSeparator = "." });
-            return Math.Round((intPlace) + decPlace / 60, 6);
+            return Math.Round(intPlace + decPlace / 60, 6);
         }
 
         /// <summary>
@@ -39,7 +39,7 @@ namespace priveTia.Business
         {
             var intPlace = int.Parse(lat.Substring(0, 2));
             var decPlace = decimal.Parse(lat[2..], new NumberFormatInfo() { NumberDecimalSeparator = "." });
-            return Math.Round((intPlace) + decPlace / 60, 6);
+            return Math.Round(intPlace + decPlace / 60, 6);
         }
 
         /// <summary>
@@ -207,7 +207,7 @@ namespace priveTia.Business
                     t.Velocidade = int.Parse(logPoints[i].Attributes[2].Value);
                     // Starts as the raw odometer count; calculatePulse later overwrites it with a
                     // distance.
-                    t.OdometroTrecho = (decimal)t.Odometro;
+                    t.OdometroTrecho = t.Odometro;
                     t.ExtLog = int.Parse(logPoints[i].Attributes[4].Value);
                     t.DataHora = DateTime.Parse(logPoints[i].Attributes[5].Value);
                     t.TempoLog = int.Parse(logPoints[i].Attributes[6].Value);
@@ -303,7 +303,7 @@ namespace priveTia.Business
             // The last log's raw odometer count is the divisor, so a count of zero makes the pulse
             // infinite and the decimal cast throws.
             var lastOdometer = logs.LastOrDefault().Odometro;
-            double total = 0L;
+            double total = 0;
             var logSeparation = endPhoto - startPhoto;
             // Distances are summed between consecutive logs in list order; a failed Vincenty step
             // contributes 0 rather than an error.
@@ -318,7 +318,7 @@ namespace priveTia.Business
             // Both branches compute the same double division.
             if (logSeparation == 0)
             {
-                pulse = (decimal)(total / (double)lastOdometer);
+                pulse = (decimal)(total / lastOdometer);
             }
             else
             {
@@ -335,9 +335,9 @@ namespace priveTia.Business
 
             // Metres from the first log to the start log, positive when the start lies after the
             // first log.
-            displacement = -(logs.First()).OdometroTrecho;
+            displacement = -logs.First().OdometroTrecho;
             if (endPhoto != 0)
-                endingKm = (logs.Where((log) => log.Odometro == endPhoto).First()).OdometroTrecho / 1000;
+                endingKm = logs.Where((log) => log.Odometro == endPhoto).First().OdometroTrecho / 1000;
             else
                 endingKm = logs.Last().OdometroTrecho / 1000;
         }

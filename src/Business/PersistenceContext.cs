@@ -94,8 +94,7 @@ namespace priveTia.Business
                 builder.Append("Error parsing DbUpdateException: " + e.ToString());
             }
 
-            string message = builder.ToString();
-            return new Exception(message, dbu);
+            return new Exception(builder.ToString(), dbu);
         }
     }
 }

@@ -346,8 +346,6 @@ public static class CrudHelper
         // next line would then throw.
         var coding = dbCtx.Codings.Find(origin.codingId);
 
-        var date = coding.CodingDate;
-
         coding.CarriageWay = UnMapCoding("CarriageWay", origin.CarriageWay);
         coding.UpgradeCost = UnMapCoding("UpgradeCost", origin.UpgradeCost);
         coding.MotorcycleObserveredFlow = UnMapCoding("ObservedFlow", origin.MotorcycleFlow);
@@ -526,15 +524,15 @@ public static class CrudHelper
                 imagePULSE = 0;
                 imageSequence = 1;
 
-                distanceProgressive += (1 * pulse);
+                distanceProgressive += pulse;
 
             }
             else
             {
                 
-                imagePULSE += 1 * pulse;
+                imagePULSE += pulse;
 
-                distanceProgressive += 1 * pulse;
+                distanceProgressive += pulse;
             }
 
 
@@ -663,17 +661,17 @@ public static class CrudHelper
                 imagePULSE = 0;
                 imageSequence = 1;
 
-                distanceProgressive += (1 * avgDistance);
-                progressiveLength += (1 * avgDistance);
+                distanceProgressive += avgDistance;
+                progressiveLength += avgDistance;
 
 
             }
             else
             {
-                imagePULSE += 1 * avgDistance;
+                imagePULSE += avgDistance;
 
-                distanceProgressive += 1 * avgDistance;
-                progressiveLength += (1 * avgDistance);
+                distanceProgressive += avgDistance;
+                progressiveLength += avgDistance;
             }
 
 
@@ -721,8 +719,7 @@ public static class CrudHelper
 
     public static Project GetProjectById(int projectId)
     {
-        Project updatedProject = dbCtx.Projects.Find(projectId);
-        return updatedProject;
+        return dbCtx.Projects.Find(projectId);
     }
 
 
@@ -738,9 +735,7 @@ public static class CrudHelper
             query = query.Where(coding => coding.UpdateDate != null);
         }
 
-        var codings = query.ToList();
-
-        return codings;
+        return query.ToList();
     }
     
     

@@ -149,13 +149,13 @@ namespace priveTia.Helper
             var config = LoadConfig();
             // TryGetValue sets the out value to null on a miss, so a missing active profile yields
             // null.
-            if (config.DbProfiles.TryGetValue(config.ActiveProfile, out var activeProfiles))
+            if (config.DbProfiles.TryGetValue(config.ActiveProfile, out var activeProfile))
             {
                 Log.Debug("DatabaseProfile - '{ActiveProfile}' Loaded Successfully", config.ActiveProfile);
-                return activeProfiles;
+                return activeProfile;
             }
 
-            return activeProfiles;
+            return activeProfile;
         }
 
         public static string GetLanguage()

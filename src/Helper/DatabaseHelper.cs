@@ -14,7 +14,6 @@ namespace priveTia.Helper
     {
         public static void InitDatabase()
         {
-            var baseHelper = BaseHelper.RemoteDatabase;
             UserHelper userHelper = new UserHelper();
             if (userHelper.CountUser() == 0)
             {
@@ -75,11 +74,10 @@ namespace priveTia.Helper
                 conn["User Id"] = cfgType.DatabaseUser;
                 conn["Password"] = cfgType.DatabasePasswd;
                 conn["Connect Timeout"] = 30;
-                var strConn = (conn).ToString();
 
                 // The builder quotes values with special characters, so a semicolon or quote in
                 // the password or name stays part of that value.
-                return strConn;
+                return conn.ToString();
             }
 
             if (cfgType.DatabaseType == 2)
@@ -90,9 +88,8 @@ namespace priveTia.Helper
                 conn["Integrated Security"] = true;
                 conn["Connect Timeout"] = 30;
                 conn["Trusted_Connection"] = true;
-                var strConn = (conn).ToString();
 
-                return strConn;
+                return conn.ToString();
             }
             return null;
         }

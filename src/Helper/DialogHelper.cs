@@ -42,7 +42,6 @@ namespace priveTia.Helper
         {
             try
             {
-                var msg = Messages;
                 var builder = new NotificationMessageBuilder()
                     .CreateMessage(Manager)
                     .Accent("#F15B19")
@@ -65,7 +64,7 @@ namespace priveTia.Helper
 
                 // The indeterminate bar overlays the notification and runs until the message is
                 // dismissed.
-                msg.Add(builder.WithOverlay(progressBar).Queue());
+                Messages.Add(builder.WithOverlay(progressBar).Queue());
             }
             catch(Exception ex) 
             {
@@ -78,16 +77,15 @@ namespace priveTia.Helper
         /// </summary>
         public async static Task DismissLoadingNotification(INotificationMessageManager Manager)
         {
-            var mesages = Messages;
             // The wait lets a very short query still show its notification briefly.
             await Task.Delay(500);
-            foreach (var o in mesages)
+            foreach (var o in Messages)
             {
                 Manager.Dismiss(o);
             }
             // Cleared only after every message is dismissed, so the next loading notification
             // starts from an empty list.
-            mesages.Clear();
+            Messages.Clear();
         }
 
         /// <summary>
@@ -168,9 +166,6 @@ namespace priveTia.Helper
         /// </summary>
         public async static Task<ButtonResult> ShowOkPopUp(string LocalizerKeyTitle, string LocalizerKeyContent, Icon icon = MsBox.Avalonia.Enums.Icon.Error)
         {
-            var MAX_WIDTH = 500;
-            var MAX_HEIGHT = 800;
-
             var OkParams = new MessageBoxStandardParams
             {
                 ButtonDefinitions = ButtonEnum.Ok,
@@ -180,16 +175,14 @@ namespace priveTia.Helper
                 WindowStartupLocation = WindowStartupLocation.CenterOwner,
                 CanResize = false,
                 Width = 400,
-                MaxWidth = MAX_WIDTH,
-                MaxHeight = MAX_HEIGHT,
+                MaxWidth = 500,
+                MaxHeight = 800,
                 SizeToContent = SizeToContent.Height,
                 ShowInCenter = true,
                 Topmost = true
             };
 
-            var result = await MsBox.Avalonia.MessageBoxManager.GetMessageBoxStandard(OkParams).ShowAsPopupAsync(OwnerControl);
-
-            return result;
+            return await MsBox.Avalonia.MessageBoxManager.GetMessageBoxStandard(OkParams).ShowAsPopupAsync(OwnerControl);
 
 
         }
@@ -212,9 +205,6 @@ namespace priveTia.Helper
                 ContentMessage = nonLocalizedContent;
             }
 
-            var MAX_WIDTH = 500;
-            var MAX_HEIGHT = 800;
-
             var OkParams = new MessageBoxStandardParams
             {
                 ButtonDefinitions = ButtonEnum.Ok,
@@ -224,16 +214,14 @@ namespace priveTia.Helper
                 WindowStartupLocation = WindowStartupLocation.CenterOwner,
                 CanResize = false,
                 Width = 400,
-                MaxWidth = MAX_WIDTH,
-                MaxHeight = MAX_HEIGHT,
+                MaxWidth = 500,
+                MaxHeight = 800,
                 SizeToContent = SizeToContent.Height,
                 ShowInCenter = true,
                 Topmost = true
             };
 
-            var result = await MsBox.Avalonia.MessageBoxManager.GetMessageBoxStandard(OkParams).ShowWindowAsync();
-
-            return result;
+            return await MsBox.Avalonia.MessageBoxManager.GetMessageBoxStandard(OkParams).ShowWindowAsync();
 
 
         }

@@ -61,7 +61,7 @@ namespace priveTia.Helper
         public static LabelStyle CreateErrorLabelStyle()
         {
 
-            var l = new LabelStyle
+            return new LabelStyle
             {
                 Font = new Font
                 {
@@ -86,7 +86,6 @@ namespace priveTia.Helper
                 Text = "Coordenadas Repetidas",
                 CornerRounding = 6
             };
-            return l;
 
         }
 
@@ -126,11 +125,10 @@ namespace priveTia.Helper
 
         public static ILayer CreateLineStringLayer(LineString linestring, IStyle? style = null)
         {
-            var l = linestring;
             return new MemoryLayer
             {
                 Name = "LineStringLayer",
-                Features = new[] { new GeometryFeature { Geometry = l } },
+                Features = new[] { new GeometryFeature { Geometry = linestring } },
                 Style = style
             };
         }

@@ -12,9 +12,7 @@ namespace priveTia.Helper
     {
         public int CountUser()
         {
-            var users = CrudHelper.dbCtx.Users;
-            int count = users.Count();
-            return count;
+            return CrudHelper.dbCtx.Users.Count();
         }
 
         /// <summary>

@@ -31,13 +31,12 @@ namespace priveTia.Localizer
                 path = Context + "/" + Key;
             }
             
-            var obj = Localizer.Instance;
             // One-way binding through the indexer so text updates when the Localizer instance
             // raises change notification.
             var binding = new Avalonia.Markup.Xaml.MarkupExtensions.ReflectionBindingExtension($"[{path}]")
             {
                 Mode = Avalonia.Data.BindingMode.OneWay,
-                Source = obj
+                Source = Localizer.Instance
             };
 
             return binding.ProvideValue(serviceProvider);

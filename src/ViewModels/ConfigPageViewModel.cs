@@ -58,8 +58,7 @@ namespace priveTia.ViewModels
         {
             // Loads the saved configuration on each call, so the index reflects what is stored now
             // rather than any unsaved choice on this page.
-            AppConfig ConfigManager = Helper.ConfigManager.LoadConfig();
-            initialLanguage = ConfigManager.GlobalConfig.Language;
+            initialLanguage = ConfigManager.LoadConfig().GlobalConfig.Language;
             // Maps the stored culture code to the language list position: "pt-BR" is 0, "en-US" is
             // 1, and any other value, including null, falls to 2.
             if (initialLanguage == "pt-BR")

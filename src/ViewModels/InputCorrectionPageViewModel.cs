@@ -50,7 +50,7 @@ namespace priveTia.ViewModels
 
                         var lonLatCoord = new Coordinate[totalPoints];
                         lonLatCoord[0] = new Coordinate((double)startCoord.lon, (double)startCoord.lat);
-                        lonLatCoord[list.Value.Count + 1 - 1] = new Coordinate((double)endCoord.lon, (double)endCoord.lat);
+                        lonLatCoord[totalPoints - 1] = new Coordinate((double)endCoord.lon, (double)endCoord.lat);
 
                         for (int i = 1; i < (totalPoints - 1); i++)
                         {

@@ -369,8 +369,7 @@ namespace priveTia.ViewModels
         {
             if (Content.Equals(CodingPage))
             {
-                CodingPageViewModel current = CodingPage;
-                current.SelectedTab = hotkey switch
+                CodingPage.SelectedTab = hotkey switch
                 {
                     "F1" => 0,
                     "F2" => 1,

@@ -141,10 +141,10 @@ public partial class NewProjectPageViewModel : ViewModelBase
         ProjTrecho = "";
         // Resetting the marks while a path is still set triggers recalculation from the old log;
         // ProjXmlPath is cleared last, and an empty path skips loading.
-        ProjInitialKM = (decimal)0;
-        ProjEndKM = (decimal)0;
-        ProjDisplacement = (decimal)0;
-        ProjPulse = (decimal)0;
+        ProjInitialKM = 0;
+        ProjEndKM = 0;
+        ProjDisplacement = 0;
+        ProjPulse = 0;
         ProjXmlPath = "";
     }
 
@@ -283,7 +283,7 @@ public partial class NewProjectPageViewModel : ViewModelBase
                     System.IO.Path.Combine(projPath, "CAM 2"), Math.Abs(this.ProjPulse));
             }
 
-            var findPhotosOfProject = new List<CodingImage>();
+            List<CodingImage> findPhotosOfProject;
             try
             {
                 // A failed image lookup is treated as "no images": the folder output is skipped
@@ -353,7 +353,7 @@ public partial class NewProjectPageViewModel : ViewModelBase
                     System.IO.Path.Combine(projPath, "CAM 2"), this.xmlLog.logs[0].DataHora);
             }
 
-            var findPhotosOfProject = new List<CodingImage>();
+            List<CodingImage> findPhotosOfProject;
             try
             {
                 findPhotosOfProject =
