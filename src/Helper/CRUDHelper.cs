@@ -376,7 +376,6 @@ public static class CrudHelper
         coding.IntersectionType = UnMapCoding("IntersectionType", origin.IntersectionType);
         coding.IntersectionChannelisation = origin.IntersectionChanneling == false ? 1 : 2;
         coding.IntersectingRoadVolume = origin.TrafficVolumeTransversal + 1;
-        coding.IntersectionQuality = origin.IntersectionQuality + 1;
         coding.PropertyAccessPoints = UnMapCoding("PropertyAccessPoints", origin.PropertyAccess);
         coding.NumberLanes = UnMapCoding("NumberLanes", origin.LaneNumber);
         coding.LaneWidth = UnMapCoding("LaneWidth", origin.LaneWidth);
@@ -569,8 +568,6 @@ public static class CrudHelper
     /// </summary>
     public static void CreateProjectKml(LineString densifiedLineString, Project CreatedProject, int logStartTrechoId, int logEndTrechoId, string pathCam1, string pathCam2, DateTime surveyDate)
     {
-        /***** ADICIONAR IMAGENS ASSOCIADAS ****/
-
         decimal distinctDistanceSum = 0;
         // Calculate the distance using SphericalMercator between each conjugated of lat/lng, and divide by the number of coordinates of the linestring
         for (int i = 0; i < densifiedLineString.Coordinates.Count() - 1; i++)

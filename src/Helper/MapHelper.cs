@@ -16,7 +16,6 @@ namespace priveTia.Helper
     /// </summary>
     public static class MapHelper
     {
-        public static LineString test;
         public static ILayer CreatePointLayer(MPoint point)
         {
 

@@ -65,12 +65,6 @@ namespace priveTia.Views
             if (dC == null)
                 return;
 
-            double distance = 0;
-            for (int i = 0; i < dC.xmlLogs.Count - 1; i++)
-            {
-                distance += InputXML.GetVincentyDistance((double)dC.xmlLogs[i].LonLatGPGGA.Lat, (double)dC.xmlLogs[i].LonLatGPGGA.Lon, (double)dC.xmlLogs[i + 1].LonLatGPGGA.Lat, (double)dC.xmlLogs[i + 1].LonLatGPGGA.Lon);
-            }
-
             // Centre the maps on the middle log, for example index 2 of 5. An empty log list
             // throws here.
             LogXML log = dC.xmlLogs[dC.xmlLogs.Count / 2];
