@@ -8,7 +8,6 @@ using priveTia.Helper;
 using Newtonsoft.Json;
 using System.IO.Compression;
 using Serilog;
-using Microsoft.EntityFrameworkCore.ChangeTracking;
 using System.Globalization;
 
 namespace priveTia.Business

@@ -1,9 +1,7 @@
-using Newtonsoft.Json;
 using Serilog;
 using System;
 using System.Collections.Generic;
 using System.Globalization;
-using System.IO.Compression;
 using System.Linq;
 using System.Text;
 using System.Xml;

@@ -5,13 +5,10 @@ using Avalonia.Media;
 using Avalonia.Notification;
 using MsBox.Avalonia.Dto;
 using MsBox.Avalonia.Enums;
-using priveTia.Localizer;
-using priveTia.ViewModels;
 using System;
 using System.Collections.Generic;
 using System.Threading.Tasks;
 
-using MsBox.Avalonia;
 using Serilog;
 
 

@@ -4,7 +4,6 @@ using Mapsui.Nts;
 using Mapsui.Providers;
 using Mapsui.Styles;
 using Mapsui.Styles.Thematics;
-using Mapsui.Tiling;
 using NetTopologySuite.Geometries;
 using System.Collections.Generic;
 

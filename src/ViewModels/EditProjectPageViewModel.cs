@@ -3,10 +3,6 @@ using CommunityToolkit.Mvvm.ComponentModel;
 using priveTia.DTO;
 using priveTia.Helper;
 using priveTia.Business;
-using Avalonia.Interactivity;
-using Microsoft.EntityFrameworkCore;
-using Avalonia.Controls;
-using System.Runtime.CompilerServices;
 
 namespace priveTia.ViewModels;
 

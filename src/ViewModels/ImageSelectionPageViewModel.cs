@@ -4,8 +4,6 @@ using CommunityToolkit.Mvvm.Input;
 using Avalonia.Media.Imaging;
 using System.Linq;
 using System.IO;
-using Avalonia.Media;
-using Avalonia;
 
 namespace priveTia.ViewModels
 {

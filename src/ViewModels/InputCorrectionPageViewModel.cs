@@ -1,17 +1,11 @@
 using Avalonia.Notification;
 using CommunityToolkit.Mvvm.ComponentModel;
-using Mapsui;
-using Mapsui.Styles;
-using MsBox.Avalonia.Enums;
 using NetTopologySuite.Geometries;
 using NetTopologySuite.LinearReferencing;
 using priveTia.Business;
-using priveTia.Helper;
-using priveTia.Localizer;
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using NetTopologySuite.Geometries.Utilities;
 
 namespace priveTia.ViewModels
 {

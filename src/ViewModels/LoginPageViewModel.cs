@@ -3,9 +3,6 @@ using CommunityToolkit.Mvvm.ComponentModel;
 using MsBox.Avalonia.Enums;
 using priveTia.DTO;
 using priveTia.Helper;
-using priveTia.Localizer;
-using System;
-using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
 

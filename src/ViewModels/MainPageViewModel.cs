@@ -1,10 +1,7 @@
 using Avalonia.Controls;
 using Avalonia.Media;
 using Avalonia.Notification;
-using Avalonia.Styling;
 using CommunityToolkit.Mvvm.ComponentModel;
-using NetTopologySuite.Algorithm.Match;
-using priveTia.Localizer;
 using System.Collections.Generic;
 
 namespace priveTia.ViewModels

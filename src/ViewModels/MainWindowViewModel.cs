@@ -1,9 +1,7 @@
 using Avalonia.Notification;
 using CommunityToolkit.Mvvm.ComponentModel;
-using NetTopologySuite.Geometries.Implementation;
 using priveTia.DTO;
 using priveTia.Helper;
-using priveTia.Localizer;
 using Serilog;
 using System;
 using System.Collections.Generic;
@@ -14,15 +12,11 @@ using System.Threading.Tasks;
 using CommunityToolkit.Mvvm.Input;
 using MsBox.Avalonia.Enums;
 using Avalonia.Controls;
-using NetTopologySuite.Index.Bintree;
 using Microsoft.EntityFrameworkCore;
 using priveTia.Business;
 using MsBox.Avalonia.Dto;
 using MsBox.Avalonia;
 using MsBox.Avalonia.Models;
-using Avalonia.Layout;
-using Avalonia.Input;
-using Avalonia;
 
 namespace priveTia.ViewModels
 {

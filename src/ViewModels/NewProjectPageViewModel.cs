@@ -1,5 +1,3 @@
-using Avalonia;
-using MsBox.Avalonia.ViewModels;
 using priveTia.Business;
 using priveTia.DTO;
 using priveTia.Helper;
@@ -8,11 +6,9 @@ using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.IO;
 using System.Linq;
-using System.Runtime.CompilerServices;
 using System.Threading.Tasks;
 using CommunityToolkit.Mvvm.ComponentModel;
 using Avalonia.Notification;
-using priveTia.Localizer;
 using CommunityToolkit.Mvvm.Input;
 using NetTopologySuite.Geometries;
 using Serilog;

@@ -1,8 +1,5 @@
 using Avalonia.Controls;
-using Avalonia.Controls.Metadata;
-using Avalonia.Interactivity;
 using priveTia.ViewModels;
-using priveTia.Localizer;
 using Avalonia.Platform.Storage;
 
 namespace priveTia.Views

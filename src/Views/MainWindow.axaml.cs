@@ -1,18 +1,7 @@
-using Avalonia;
 using Avalonia.Controls;
-using Avalonia.Interactivity;
-using Avalonia.Media;
-using Avalonia.Platform;
-using Avalonia.Styling;
-using MsBox.Avalonia.Dto;
 using priveTia.Helper;
-using priveTia.Localizer;
-using RoutedEventArgs = Avalonia.Interactivity.RoutedEventArgs;
 
 namespace priveTia.Views;
-
-using Avalonia.Controls;
-using Avalonia.Markup.Xaml;
 
 public partial class MainWindow : Window
 {

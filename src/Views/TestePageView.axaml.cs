@@ -1,7 +1,4 @@
 using Avalonia.Controls;
-using Avalonia.Markup.Xaml;
-using Avalonia.Media;
-using Avalonia.Svg.Skia;
 
 namespace priveTia.Views
 {
