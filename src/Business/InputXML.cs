@@ -302,7 +302,6 @@ namespace priveTia.Business
             // infinite and the decimal cast throws.
             var lastOdometer = logs.LastOrDefault().Odometro;
             double total = 0;
-            var logSeparation = endPhoto - startPhoto;
             // Distances are summed between consecutive logs in list order; a failed Vincenty step
             // contributes 0 rather than an error.
             for (int i = 0; i < logs.Count - 1; i++)
@@ -313,15 +312,7 @@ namespace priveTia.Business
                 total += GetVincentyDistance((double)lastLat, (double)lastLon, (double)Lat, (double)Lon);
             }
 
-            // Both branches compute the same double division.
-            if (logSeparation == 0)
-            {
-                pulse = (decimal)(total / lastOdometer);
-            }
-            else
-            {
-                pulse = (decimal)(total / lastOdometer);
-            }
+            pulse = (decimal)(total / lastOdometer);
 
             foreach (var log in logs)
                 log.OdometroTrecho = pulse * log.Odometro;
